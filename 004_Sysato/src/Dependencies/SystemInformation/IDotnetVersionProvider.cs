@@ -1,0 +1,11 @@
+namespace Sysato.Dependencies.SystemInformation
+{
+    /// <summary>
+    /// Returns the current .NET version and the version recorded before install.
+    /// </summary>
+    public interface IDotnetVersionProvider
+    {
+        string GetDotNetVersion();
+        string GetPreInstallDotNetVersion();
+    }
+}

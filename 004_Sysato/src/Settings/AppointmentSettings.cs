@@ -1,0 +1,68 @@
+namespace Sysato.Settings
+{
+    using System.IO;
+    using System.Text;
+    using System.Xml.Serialization;
+
+    using Sysato.Outlook.Infrastructure.Attributes;
+    using Sysato.Outlook.Infrastructure.Interfaces;
+    using Sysato.Outlook.Infrastructure.Settings;
+
+    /// <summary>
+    /// Stores one settings object of type T as XML in the appointment's UserSettings string, so it
+    /// lives inside the appointment itself.
+    /// </summary>
+    public class AppointmentSettings<T> : Settings<T> where T : class
+    {
+        private readonly StringBuilder stringBuilder;
+
+        private T cacheItem;
+
+        public AppointmentSettings(IOutlookAppointment currentAppointment)
+        {
+            this.appointment = currentAppointment;
+            this.stringBuilder = new StringBuilder();
+        }
+
+        [HandleException("Save user settings error")]
+        public override void Save(T item)
+        {
+            // The writer appends to the shared stringBuilder, so UserSettings receives everything
+            // accumulated in it.
+            using (TextWriter writer = new StringWriter(this.stringBuilder))
+            {
+                var serializer = new XmlSerializer(typeof(T));
+                serializer.Serialize(writer, item);
+                this.appointment.Appointment.UserSettings = this.stringBuilder.ToString();
+            }
+        }
+
+        [HandleException("Load user settings error")]
+        public override T Load(bool? getCached = null)
+        {
+            var xmlWebSettings = this.appointment.Appointment.UserSettings;
+            // Empty or whitespace-only storage means no settings, and null is returned. getCached
+            // is not used, so every call deserializes again.
+            if (string.IsNullOrWhiteSpace(xmlWebSettings))
+            {
+                return null;
+            }
+
+            using (TextReader reader = new StringReader(xmlWebSettings))
+            {
+                var serializer = new XmlSerializer(typeof(T));
+                this.cacheItem = (T)serializer.Deserialize(reader);
+            }
+
+            return this.cacheItem;
+        }
+
+        [HandleException("Clear user settings error")]
+        public override void Clear()
+        {
+            // Storing an empty string makes the next Load return null.
+            this.appointment.Appointment.UserSettings = string.Empty;
+            this.cacheItem = null;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Sysato.Outlook.Updater.Logic
+{
+    interface IUpdateProcess
+    {
+        void Run();
+    }
+}

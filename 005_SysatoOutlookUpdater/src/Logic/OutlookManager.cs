@@ -1,0 +1,21 @@
+using Sysato.Outlook.Updater.Helper;
+
+namespace Sysato.Outlook.Updater.Logic
+{
+    public class OutlookManager
+    {
+
+        private readonly OutlookManagerProcess outlookProcess;
+
+        public OutlookManager()
+        {
+            string installationPath = RegistryHelper.GetOutlookInstallationPath();
+            outlookProcess=new OutlookManagerProcess( string.Format("{0}\\OUTLOOK.EXE",installationPath));
+        }
+
+        public void StartOutlook()
+        {
+            outlookProcess.Invoke( false );
+        }
+    }
+}
