@@ -13,6 +13,11 @@ namespace Sysato.Outlook.Infrastructure.Enums
         SentSysaToMeetingInPast,
         HasMeetingId,
         AddSysaToToRecurringMaster,
-        AddSysaToToRecurringOccurrence
+        AddSysaToToRecurringOccurrence,
+        Create,
+        Update,
+        CreateNew,
+        HostingMeetingService,
+        NeedShowCategorySetting
     }
 }

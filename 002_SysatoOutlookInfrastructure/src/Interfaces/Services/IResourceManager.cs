@@ -14,6 +14,6 @@ namespace Sysato.Outlook.Infrastructure.Interfaces.Services
         /// <summary>
         /// Adds another resource source for lookups.
         /// </summary>
-        void RegisterManager(ResourceManager resourceManager);
+        void RegisterManager(System.Resources.ResourceManager resourceManager);
     }
 }

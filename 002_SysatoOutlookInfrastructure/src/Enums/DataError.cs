@@ -1,0 +1,9 @@
+namespace Sysato.Outlook.Infrastructure.Enums
+{
+    public enum DataError
+    {
+        UnableToParseResponse,
+        AssignedDataIsInvalid,
+        OneTimeCodeNotSet
+    }
+}
