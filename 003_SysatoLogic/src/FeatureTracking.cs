@@ -74,12 +74,12 @@ namespace Sysato.Logic
             // These events are tracked before any login, so TrackingId is still null for them.
             if (!string.IsNullOrWhiteSpace(systemInfo.PreInstallDotNetVersion))
             {
-                Track(Feature.PreinstallDotNetVersion, "PreInstallDotNetVersion", systemInfo.PreInstallDotNetVersion);
+                Track(Feature.PLATFORM_PRE_INSTALL_DOT_NET_VERSION, "PreInstallDotNetVersion", systemInfo.PreInstallDotNetVersion);
             }
 
             if (!string.IsNullOrWhiteSpace(systemInfo.DotNetVersion))
             {
-                Track(Feature.DotNetVersion, "DotNetVersion", systemInfo.DotNetVersion);
+                Track(Feature.PLATFORM_DOT_NET_VERSION, "DotNetVersion", systemInfo.DotNetVersion);
             }
 
             // Runs on a background thread, holds a strong reference, and only fires for LoggedIn

@@ -28,7 +28,7 @@ namespace Sysato.Logic
         {
             // Types with PolicyInjectionBehavior and VirtualMethodInterceptor get their
             // attribute-based call handlers only on virtual members.
-            this.container.RegisterType<IFeatureTracking, FeatureTracking>(new ContainerControlledLifetimeManager(),
+            this.container.RegisterType<Outlook.Infrastructure.Interfaces.Logic.IFeatureTracking, FeatureTracking>(new ContainerControlledLifetimeManager(),
                 new InterceptionBehavior<PolicyInjectionBehavior>(),
                 new Interceptor<VirtualMethodInterceptor>());
 

@@ -74,9 +74,9 @@ namespace Sysato.Logic
                             appointmentToProcess = this.preparedAppointmentDataDictionary[appointmentGuid];
                         }
 
-                        // Only Cancel is routed differently; every other meeting type is sent as
+                        // Only MeetingCancellation is routed differently; every other meeting type is sent as
                         // an update. The entry is never removed from the dictionary after sending.
-                        if (meetingType == MeetingType.Cancel)
+                        if (meetingType == MeetingType.MeetingCancellation)
                         {
                             sysaToSender.CancelMeeting(appointmentToProcess);
                             return;

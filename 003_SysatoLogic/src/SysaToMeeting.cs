@@ -89,9 +89,9 @@ namespace Sysato.Logic
         {
             try
             {
-                // An already sent meeting saved as New is checked as an update and then also as a
+                // An already sent meeting saved as MeetingRequest is checked as an update and then also as a
                 // create; both checks must pass.
-                if (appointment.IsSentSysaToMeeting && meetingType == Outlook.Infrastructure.Enums.MeetingType.New)
+                if (appointment.IsSentSysaToMeeting && meetingType == Outlook.Infrastructure.Enums.MeetingType.MeetingRequest)
                 {
                     this.sender.ValidateUpdate(appointment);
                 }
@@ -99,10 +99,10 @@ namespace Sysato.Logic
                 // Other meeting types get only the checks above.
                 switch (meetingType)
                 {
-                    case Outlook.Infrastructure.Enums.MeetingType.New:
+                    case Outlook.Infrastructure.Enums.MeetingType.MeetingRequest:
                         this.sender.ValidateCreate(appointment);
                         break;
-                    case Outlook.Infrastructure.Enums.MeetingType.Cancel:
+                    case Outlook.Infrastructure.Enums.MeetingType.MeetingCancellation:
                         this.sender.ValidateCancel(appointment);
                         break;
                 }

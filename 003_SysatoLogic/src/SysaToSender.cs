@@ -101,18 +101,18 @@ namespace Sysato.Logic
             {
                 throw new ArgumentNullException("appointment");
             }
-            // The validation result is ignored here, so an Error status does not stop the call;
+            // The validation result is ignored here, so a Failed status does not stop the call;
             // use ValidateCancel to throw on it.
-            validator.ValidateOne(appointment, ValidatorRule.MeetingId);
+            validator.ValidateOne(appointment, ValidatorRule.HasMeetingId);
             try
             {
                 jmBusyIndicator.ShowUpdateBusyIndicator(resourceManager["SysaToSender_Canceling"]);
 
                 var m = appointment.MeetingData;
-                // Anything other than a pattern or an occurrence cancels the whole meeting; both
-                // recurring states cancel a single occurrence.
-                if ((appointment.RecurrenceState != RecurrenceState.Pattern) &&
-                    (appointment.RecurrenceState != RecurrenceState.Occurrence))
+                // Anything other than an exception or an occurrence cancels the whole meeting; both
+                // cancel a single occurrence of the series.
+                if ((appointment.RecurrenceState != RecurrenceState.Exception) &&
+                    (appointment.RecurrenceState != RecurrenceState.Occurence))
                 {
                     await service.CancelSysatoMeetingAsync(appointment.MeetingId.Value);
                 }
@@ -173,8 +173,8 @@ namespace Sysato.Logic
         /// <exception cref="ValidationException" />
         public void ValidateCancel(IAppointmentData appointment)
         {
-            var validateCancel = validator.ValidateOne(appointment, ValidatorRule.MeetingId);
-            if (validateCancel.Status == MeetingValidatorStatus.Error)
+            var validateCancel = validator.ValidateOne(appointment, ValidatorRule.HasMeetingId);
+            if (validateCancel.Status == MeetingValidatorStatus.Failed)
             {
                 throw new ValidationException(validateCancel);
             }
@@ -182,19 +182,19 @@ namespace Sysato.Logic
 
         /// <summary>
         /// Runs the full rule set first, then the meeting id rule only when requested; the first
-        /// Error status throws and stops further checks.
+        /// Failed status throws and stops further checks.
         /// </summary>
         private void Validate(IAppointmentData appointment, bool validateMeetingId)
         {
             var validateMsg = validator.ValidateAll(appointment);
-            if (validateMsg.Status == MeetingValidatorStatus.Error)
+            if (validateMsg.Status == MeetingValidatorStatus.Failed)
             {
                 throw new ValidationException(validateMsg);
             }
             if (validateMeetingId)
             {
-                var validateMeetingIdMsg = validator.ValidateOne(appointment, ValidatorRule.MeetingId);
-                if (validateMeetingIdMsg.Status == MeetingValidatorStatus.Error)
+                var validateMeetingIdMsg = validator.ValidateOne(appointment, ValidatorRule.HasMeetingId);
+                if (validateMeetingIdMsg.Status == MeetingValidatorStatus.Failed)
                 {
                     throw new ValidationException(validateMeetingIdMsg);
                 }

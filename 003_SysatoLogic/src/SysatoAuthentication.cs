@@ -102,10 +102,10 @@ namespace Sysato.Logic
             // awaited, so its failures do not reach the tick handler.
             this.keepAliveTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(300) };
             this.keepAliveTimer.Tick += (s, e) => this.service.KeepAliveAsync();
-            // The subscription stops the timer on any state other than Connected; with
+            // The subscription stops the timer on any state other than LoggedIn; with
             // keepSubscriberReferenceAlive set to true, the handler stays alive as long as the
             // aggregator does.
-            this.eventAggregator.GetEvent<UserStateChangedEvent>().Subscribe(user => this.keepAliveTimer.Stop(), ThreadOption.PublisherThread, true, (user) => user.UserState != UserState.Connected);
+            this.eventAggregator.GetEvent<UserStateChangedEvent>().Subscribe(user => this.keepAliveTimer.Stop(), ThreadOption.PublisherThread, true, (user) => user.UserState != UserState.LoggedIn);
         }
 
         public bool IsLoggedIn
@@ -165,7 +165,7 @@ namespace Sysato.Logic
         /// <summary>
         /// Order matters: the ticket is cleared and saved before the user object is replaced, so a
         /// later auto-login cannot reuse it. Only name and address carry over to the new
-        /// Disconnected user.
+        /// logged-out user.
         /// </summary>
         public virtual void Logout()
         {
@@ -174,7 +174,7 @@ namespace Sysato.Logic
             this.autoLoginTicket.Item.Ticket = null;
             this.autoLoginTicket.Save(autoLoginTicket.Item);
             this.loginSiteInfo = new SiteInfo();
-            this.jmUserData = new SysaToUserData { UserName = this.jmUserData.UserName, UserAddress = this.jmUserData.UserAddress, UserState = UserState.Disconnected };
+            this.jmUserData = new SysaToUserData { UserName = this.jmUserData.UserName, UserAddress = this.jmUserData.UserAddress, UserState = UserState.Logout };
             this.eventAggregator.GetEvent<UserStateChangedEvent>().Publish(SysaToUser);
         }
 
@@ -222,10 +222,10 @@ namespace Sysato.Logic
                 return false;
             }
 
-            // The timer starts before UserState is set to Connected, so the stop handler
+            // The timer starts before UserState is set to LoggedIn, so the stop handler
             // subscribed in the constructor does not fire for this sign-in.
             this.keepAliveTimer.Start();
-            this.SysaToUser.UserState = UserState.Connected;
+            this.SysaToUser.UserState = UserState.LoggedIn;
             this.SysaToUser.SiteInformation.SessionId = authenticationResult.AuthorizationBearer;
             this.SysaToUser.SiteInformation.TrackingId = authenticationResult.TrackingId;
             this.SysaToUser.SiteInformation.UserEmail = autoLoginTicket.Item.Email;
@@ -249,7 +249,7 @@ namespace Sysato.Logic
 
             // Only for accounts without full access is the extra profile and product load done
             // before the state is published.
-            if (this.SysaToUser.AccountInformation.Subscription == SubsubscriptionStatus.HaveNotFullAccount)
+            if (this.SysaToUser.AccountInformation.Subscription == SubsubscriptionStatus.NoAvailableSeat)
             {
                 this.SysaToUser.SetAudioAndPersonalInfo(await this.service.LoadProfileAndProductAsync());
             }

@@ -36,15 +36,15 @@ namespace Sysato.Logic
         private void OnUserStateChanged(ISysaToUser user)
         {
             // Repeated events with an unchanged state are ignored, so the dialog shows once per
-            // transition to Unauthorized.
+            // transition to LoggedIn.
             if (userState.HasValue && (userState.Value == user.UserState))
             {
                 return;
             }
             userState = user.UserState;
-            // The state is stored before this check, so a later Unauthorized event without a
+            // The state is stored before this check, so a later LoggedIn event without a
             // change will not show the dialog.
-            if ((userState != UserState.Unauthorized) || string.IsNullOrEmpty(user.SiteInformation.AfterAuthUrl))
+            if ((userState != UserState.LoggedIn) || string.IsNullOrEmpty(user.SiteInformation.AfterAuthUrl))
             {
                 return;
             }
