@@ -151,7 +151,7 @@ namespace Sysato.UserInterface.ViewModel
 				this.CurrentMeeting.PhoneNumbers = value;
 				foreach (InternationalNumber number in this.CurrentMeeting.PhoneNumbers)
 				{
-					number.PropertyChanged += this.OnPropertyChanged;
+					number.PropertyChanged += this.OnPhoneNumberChanged;
 				}
 
 				this.OnPropertyChanged(() => this.PhoneNumbers);
@@ -309,12 +309,12 @@ namespace Sysato.UserInterface.ViewModel
 
 		private void OpenAudioSettings()
 		{
-			this.siteManager.ShowSettingsPage(audio: true);
+			this.siteManager.ShowSettingsPage(openAudio: true);
 		}
 
 		private void OpenAccountSettings()
 		{
-			this.siteManager.ShowSettingsPage(audio: false);
+			this.siteManager.ShowSettingsPage(openAudio: false);
 		}
 
 		private void Close()
@@ -323,13 +323,13 @@ namespace Sysato.UserInterface.ViewModel
 			// keep this view model alive after the dialog closes.
 			foreach (InternationalNumber number in this.CurrentMeeting.PhoneNumbers)
 			{
-				number.PropertyChanged -= this.OnPropertyChanged;
+				number.PropertyChanged -= this.OnPhoneNumberChanged;
 			}
 
 			this.EventAggregator.GetEvent<SettingsCloseEvent>().Publish(true);
 		}
 
-		private void OnPropertyChanged(object o, PropertyChangedEventArgs e)
+		private void OnPhoneNumberChanged(object o, PropertyChangedEventArgs e)
 		{
 			// Only a change of Selected affects validation; other number properties are ignored.
 			if (e.PropertyName != nameof(InternationalNumber.Selected))
