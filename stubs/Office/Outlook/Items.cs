@@ -6,8 +6,13 @@ using System;
 
 namespace Microsoft.Office.Interop.Outlook
 {
+    // Raised before an item is written; setting Cancel keeps it from being saved.
+    public delegate void ItemEvents_10_WriteEventHandler(ref bool Cancel);
+
     public interface AppointmentItem
     {
+        event ItemEvents_10_WriteEventHandler Write;
+
         Application Application { get; }
 
         object Parent { get; }
