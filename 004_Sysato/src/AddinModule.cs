@@ -8,6 +8,7 @@ using AddinExpress.MSO;
 using Sysato.Logic;
 using Sysato.Outlook;
 using Sysato.Outlook.Infrastructure.Interfaces;
+using Sysato.Outlook.Infrastructure.Wrappers;
 using Sysato.Outlook.Infrastructure.Interfaces.Logic;
 using Sysato.Outlook.Infrastructure.Interfaces.Services;
 using Sysato.Settings;
@@ -19,6 +20,7 @@ using Exception = System.Exception;
 using Inspector = Microsoft.Office.Interop.Outlook.Inspector;
 using Category = Microsoft.Practices.Prism.Logging.Category;
 using Priority = Microsoft.Practices.Prism.Logging.Priority;
+using IFeatureTracking = Sysato.Outlook.Infrastructure.Interfaces.Logic.IFeatureTracking;
 using Microsoft.Win32;
 using SendMeetingState = Sysato.Outlook.SendMeetingState;
 
@@ -50,6 +52,7 @@ namespace Sysato
         private ISysaToUpdater sysatoUpdater;
         private ILogger logger;
         private Sysato.Interfaces.IOutlookSyncAgent syncAgent;
+        private IOutlookAppointmentFactory appointmentFactory;
         private bool releaseAppointmentItemAfterActivated;
         private AppointmentItem inspectedAppointmentItem;
 
@@ -311,7 +314,7 @@ namespace Sysato
 
                 // Releases this module's reference to the host application object.
                 if (OutlookApp != null)
-                    Marshal.ReleaseComObject(OutlookApp);
+                    ComObjects.Release(OutlookApp);
             }
             catch (Exception ex)
             {
@@ -421,7 +424,15 @@ namespace Sysato
         public AppointmentItem InspectedAppointmentItem
         {
             get => inspectedAppointmentItem;
-            private set => inspectedAppointmentItem = value;
+            private set
+            {
+                // The inspected appointment is validated each time it is written.
+                if (inspectedAppointmentItem != null)
+                    inspectedAppointmentItem.Write -= OnAppointmentWrite;
+                inspectedAppointmentItem = value;
+                if (value != null)
+                    value.Write += OnAppointmentWrite;
+            }
         }
 
         /// <summary>
@@ -470,7 +481,7 @@ namespace Sysato
                 syncAgent.StartButtonStateSync();
                 // Reached only when the ribbon update and sync start succeed. An exception before
                 // this line leaves this runtime callable wrapper to the finalizer.
-                Marshal.ReleaseComObject(appointmentItem);
+                ComObjects.Release(appointmentItem);
             }
             catch (Exception ex)
             {
@@ -528,7 +539,7 @@ namespace Sysato
 
             // Drops every reference this wrapper holds, not just one. Any other code still holding
             // the same wrapper can no longer use it after this line.
-            Marshal.FinalReleaseComObject(appointmentItem);
+            ComObjects.FinalRelease(appointmentItem);
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using TaskDialogInterop;
 using Document = Microsoft.Office.Interop.Word.Document;
 using Exception = System.Exception;
+using IFeatureTracking = Sysato.Outlook.Infrastructure.Interfaces.Logic.IFeatureTracking;
 
 namespace Sysato.Outlook
 {
@@ -37,6 +38,7 @@ namespace Sysato.Outlook
         private readonly IEventAggregator eventAggregator;
         private readonly ISysatoMeeting sysatoMeeting;
         private readonly ISysaToEventBuffer sysatoEventBuffer;
+        private readonly IOutlookAppointmentFactory appointmentFactory;
         private readonly IAppointmentSettingsFactory appointmentSettingsFactory;
         private readonly IFeatureTracking featureTracking;
         private readonly IValidationErrorHandler validationExceptionHandler;
@@ -180,21 +182,31 @@ namespace Sysato.Outlook
             }
         }
 
+        /// <summary>
+        /// Makes the open appointment a meeting with the remembered settings, or through the
+        /// settings window; one that already is a meeting always gets the window, where it can be
+        /// removed.
+        /// </summary>
+        private async Task ConvertAppointmentToSysaToMeeting()
+        {
+            await ShowMeetingSettingsWindow(Appointment.IsSysaToMeeting);
+        }
+
         public bool ValidateMeeting()
         {
             MeetingValidatorMessage message = Appointment.Validate();
             switch (message.Status)
             {
-                case MeetingValidatorStatus.Valid:
+                case MeetingValidatorStatus.Successful:
                     return true;
-                case MeetingValidatorStatus.Warning:
+                case MeetingValidatorStatus.SuccessfulWithWarnings:
                     // Warnings are confirmed automatically while a send is being synced, since
                     // showWarnings is false during that time.
                     if (!showWarnings)
                         return true;
 
                     return dialog.ConfirmDialog(message.Message, VistaTaskDialogIcon.Warning, message.Title);
-                case MeetingValidatorStatus.Error:
+                case MeetingValidatorStatus.Failed:
                     validationExceptionHandler.Handle(message);
                     return false;
                 default:
@@ -253,7 +265,7 @@ namespace Sysato.Outlook
                     return SendMeetingState.NotHandled;
 
                 MeetingType meetingType = appointment.Appointment.MeetingType;
-                if (meetingType == MeetingType.Cancelled)
+                if (meetingType == MeetingType.MeetingCancellation)
                 {
                     // Marks the appointment as being deleted before the service is contacted. A
                     // cancelled meeting with no stored meeting id was never created on the
@@ -277,7 +289,7 @@ namespace Sysato.Outlook
                 if (!isRecurringDeleteOrUpdate &&
                     appointment.Appointment.EntryId != null &&
                     !appointment.GetNotModifiedRecurrenceState().HasValue &&
-                    appointment.RecurrenceState == RecurrenceState.Occurance &&
+                    appointment.RecurrenceState == RecurrenceState.Occurence &&
                     !appointment.GetNotModifiedIsSysaToMeeting() &&
                     appointment.IsSysaToMeeting)
                 {
@@ -315,7 +327,7 @@ namespace Sysato.Outlook
                 {
                     // An already sent meeting whose event still comes through as New is an edit,
                     // so it updates the existing service meeting and does not create a second one.
-                    if (appointment.IsSentSysaToMeeting && meetingType == MeetingType.New)
+                    if (appointment.IsSentSysaToMeeting && meetingType == MeetingType.MeetingRequest)
                     {
                         await sysatoMeeting.UpdateMeeting(appointmentFactory);
                     }
@@ -323,7 +335,7 @@ namespace Sysato.Outlook
                     {
                         switch (meetingType)
                         {
-                            case MeetingType.New:
+                            case MeetingType.MeetingRequest:
                                 int meetingId = await sysatoMeeting.CreateMeeting(appointmentFactory);
                                 // The id of the newly created meeting is saved on the calendar
                                 // copy, found by the GUID, because the item given to this handler
@@ -340,7 +352,7 @@ namespace Sysato.Outlook
                                     }
                                 }
                                 break;
-                            case MeetingType.Cancelled:
+                            case MeetingType.MeetingCancellation:
                                 await sysatoMeeting.CancelMeeting(appointmentFactory);
                                 break;
                         }
@@ -421,7 +433,7 @@ namespace Sysato.Outlook
             // True only for a recurring item, whether a series or an occurrence, that is either
             // being cancelled or was sent before. A first send of a new recurring meeting returns
             // false and is synced right away.
-            bool isRecurringDeleteOrUpdate = appointment.RecurrenceState != RecurrenceState.NotRecurring && (meetingType == MeetingType.Cancelled || appointment.IsSentSysaToMeeting);
+            bool isRecurringDeleteOrUpdate = appointment.RecurrenceState != RecurrenceState.NotRecurring && (meetingType == MeetingType.MeetingCancellation || appointment.IsSentSysaToMeeting);
             return isRecurringDeleteOrUpdate;
         }
 
@@ -570,7 +582,7 @@ namespace Sysato.Outlook
                 // validate
                 MeetingValidatorMessage validationMessage =
                     validator.ValidateMore(appointment.Appointment, new[] { ValidatorRule.Create, ValidatorRule.Update });
-                if (validationMessage.Status == MeetingValidatorStatus.Error)
+                if (validationMessage.Status == MeetingValidatorStatus.Failed)
                     throw new ValidationException(validationMessage);
 
                 // Old invitation content is removed before new content is added. The flags depend
@@ -636,7 +648,7 @@ namespace Sysato.Outlook
                     RecurrenceData = recurrence
                 };
 
-                meetingData.IsPersonalUrlBased = tempMeeting.Mode == MeetingMode.Personal ? bool.TrueString : bool.FalseString;
+                meetingData.IsPersonalUrlBased = tempMeeting.Mode == MeetingMode.Purl ? bool.TrueString : bool.FalseString;
 
                 meetingData.ExcludeAudio = !tempMeeting.IncludeAudioDetails;
 
@@ -668,11 +680,11 @@ namespace Sysato.Outlook
                            where pn.Priority
                            select pn.CountryCode).ToArray();
 
-                    featureTracking.Track(Feature.MeetingInvitationIncludeDetails);
+                    featureTracking.Track(Feature.UI_OUTLOOK_GENERATECONTENT_WITHAUDIO);
                 }
                 else
                 {
-                    featureTracking.Track(Feature.MeetingInvitationExcludeDetails);
+                    featureTracking.Track(Feature.UI_OUTLOOK_GENERATECONTENT_WITHOUTAUDIO);
                 }
 
                 if (meetingData.ConferenceRegions != null && meetingData.ConferenceRegions.Length == 0)
@@ -764,7 +776,7 @@ namespace Sysato.Outlook
 
             var appointment = Appointment;
             var validationResult = validator.ValidateOne(appointment.Appointment, ValidatorRule.CreateNew);
-            if (validationResult.Status == MeetingValidatorStatus.Error)
+            if (validationResult.Status == MeetingValidatorStatus.Failed)
                 throw new ValidationException(validationResult);
 
             if (appointment.HasAppointment && appointment.IsSentSysaToMeeting)
@@ -825,10 +837,10 @@ namespace Sysato.Outlook
 
             // Personal mode is the default only when one-time codes are off and a personal link
             // exists. Otherwise the short mode is used.
-            var meetingMode = MeetingMode.Short;
+            var meetingMode = MeetingMode.Otc;
             if (!userInfo.AccountInformation.IsUseOneTimeCode && userInfo.AccountInformation.PersonalLink != null)
             {
-                meetingMode = MeetingMode.Personal;
+                meetingMode = MeetingMode.Purl;
             }
 
             userSettings = userSettingsFactory.Create(userInfo.SysatoEmail);
@@ -853,7 +865,7 @@ namespace Sysato.Outlook
         {
             // An account on hold blocks the action with no dialog. An expired account shows the
             // buy dialog to MAH users and the invited-presenter dialog to everyone else.
-            if (authService.SysaToUser.AccountInformation.Subscription == SubsubscriptionStatus.Hold)
+            if (authService.SysaToUser.AccountInformation.Subscription == SubsubscriptionStatus.FailedRenewal)
                 return true;
 
             if (authService.SysaToUser.AccountInformation.IsExpired)
@@ -889,19 +901,19 @@ namespace Sysato.Outlook
             outlookSyncAgent.SyncNow();
             switch (sysaToUser.UserState)
             {
-                case UserState.Authenticated:
+                case UserState.LoggedIn:
                     outlookRibbon.SetEnabled(true, RibbonItem.CalNewMtg1, RibbonItem.Schedulejoinme, RibbonItem.ApptSplit1);
                     SetupSettings(sysaToUser);
                     outlookRibbon.AuthenticatedTitles(sysaToUser.SiteInformation.UserEmail);
                     break;
-                case UserState.Unauthenticated:
+                case UserState.Logout:
                     // Saved settings are dropped on sign-out, and SetupSettings reloads them on
                     // the next sign-in. Code that reads userSettings.Item expects to run only
                     // while signed in.
                     userSettings = null;
                     outlookRibbon.UnauthenticatedTitles();
                     break;
-                case UserState.Expired:
+                case UserState.AutoUpdate:
                     outlookRibbon.UnauthenticatedTitles();
                     break;
                 default:

@@ -4,16 +4,15 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Sysato.Logic;
-using Sysato.Outlook.Common.ErrorsTrace.Rollbar;
 using Sysato.Outlook.Extensions;
 using Sysato.Outlook.Infrastructure;
 using Sysato.Outlook.Infrastructure.Attributes;
-using Sysato.Outlook.Infrastructure.Base.ErrorsTrace;
 using Sysato.Outlook.Infrastructure.Common.Helpers;
 using Sysato.Outlook.Infrastructure.Enums;
 using Sysato.Outlook.Infrastructure.Exceptions;
 using Sysato.Outlook.Infrastructure.Extensions;
 using Sysato.Outlook.Infrastructure.Interfaces;
+using Sysato.Outlook.Infrastructure.Wrappers;
 using Sysato.Outlook.Infrastructure.Interfaces.Logic;
 using Sysato.Outlook.Infrastructure.Interfaces.Services;
 using Sysato.Outlook.Infrastructure.Interfaces.Validation;
@@ -29,7 +28,7 @@ using RecurrencePattern = Sysato.Outlook.Infrastructure.Enums.RecurrencePattern;
 
 namespace Sysato.Outlook
 {
-    public class OutlookAppointment : OutlookAppointmentStateInfo, IOutlookAppointmentStateInfo
+    public class OutlookAppointment : OutlookAppointmentStateInfo, IOutlookAppointment
     {
         private const string JmSettingsKey = "jmUserSeetings";
 
@@ -60,7 +59,7 @@ namespace Sysato.Outlook
         {
             get
             {
-                if (RecurrenceState == RecurrenceState.None)
+                if (RecurrenceState == RecurrenceState.NotRecurring)
                 {
                     return null;
                 }
@@ -80,7 +79,7 @@ namespace Sysato.Outlook
         {
             get
             {
-                if (RecurrenceState == RecurrenceState.None)
+                if (RecurrenceState == RecurrenceState.NotRecurring)
                 {
                     return null;
                 }
@@ -341,7 +340,7 @@ namespace Sysato.Outlook
 
                 if (!isInvitationThere)
                 {
-                    Marshal.ReleaseComObject(word);
+                    ComObjects.Release(word);
                 }
             }
             object n2 = Type.Missing;
@@ -383,11 +382,11 @@ namespace Sysato.Outlook
                 }
             }
       
-            Marshal.ReleaseComObject(lastWord);
-            Marshal.ReleaseComObject(range);
+            ComObjects.Release(lastWord);
+            ComObjects.Release(range);
             if (separator != null)
             {
-                Marshal.ReleaseComObject(separator);
+                ComObjects.Release(separator);
             }
 
             if (File.Exists(tmpFilePath))
@@ -456,7 +455,7 @@ namespace Sysato.Outlook
             meetingData.Participants = participants.Length > 0 ? participants : null;
             meetingData.RecurrenceState = AppointmentItem.RecurrenceState.ToSysaToRecurrenceState();
 
-            if (meetingData.RecurrenceState != RecurrenceState.None)
+            if (meetingData.RecurrenceState != RecurrenceState.NotRecurring)
             {
                 using (var recurrencePattern = RcwWrapper.Create(AppointmentItem.GetRecurrencePattern()))
                 {
@@ -486,8 +485,8 @@ namespace Sysato.Outlook
 
             var message = validator.ValidateAll(Appointment);
             // Canceled meetings are never reported as invalid.
-            if (MeetingStatus == MeetingType.Canceled ||
-                message.Status == MeetingValidatorStatus.Valid)
+            if (MeetingStatus == MeetingType.MeetingCancellation ||
+                message.Status == MeetingValidatorStatus.Successful)
             {
                 return new MeetingValidatorMessage();
             }
@@ -832,7 +831,7 @@ namespace Sysato.Outlook
                 finally
                 {
                     // The recipients collection is released even when enumeration throws.
-                    Marshal.ReleaseComObject(recipients);
+                    ComObjects.Release(recipients);
                 }
 
                 return retEmails.ToArray();
@@ -968,7 +967,7 @@ namespace Sysato.Outlook
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(recipient);
+                        ComObjects.Release(recipient);
                     }
                 }
             }
@@ -978,7 +977,7 @@ namespace Sysato.Outlook
             }
             finally
             {
-                Marshal.ReleaseComObject(nameSpace);
+                ComObjects.Release(nameSpace);
             }
 
             return null;

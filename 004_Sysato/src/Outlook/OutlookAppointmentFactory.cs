@@ -13,7 +13,7 @@ using Exception = System.Exception;
 
 namespace Sysato.Outlook
 {
-    public class OutlookAppointmentFactory
+    public class OutlookAppointmentFactory : IOutlookAppointmentFactory
     {
         private readonly IAuthenticateService authService;
         private readonly IAppointmentValidator validator;
@@ -115,7 +115,7 @@ namespace Sysato.Outlook
             // caller gets a ValidationException instead of an appointment.
             var result = validator.ValidateOne(appointment.Appointment, ValidatorRule.HostingMeetingService);
 
-            if (result.Status == MeetingValidatorStatus.Error)
+            if (result.Status == MeetingValidatorStatus.Failed)
             {
                 throw new ValidationException(result);
             }

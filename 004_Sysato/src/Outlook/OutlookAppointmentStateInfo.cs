@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Sysato.Outlook.Infrastructure.Attributes;
 using Sysato.Outlook.Infrastructure.Enums;
 using Sysato.Outlook.Infrastructure.Interfaces;
+using Sysato.Outlook.Infrastructure.Wrappers;
 using Newtonsoft.Json;
 using Office = Microsoft.Office.Interop.Outlook;
 using Sysato.Outlook.Infrastructure.Models;
@@ -134,7 +135,7 @@ namespace Sysato.Outlook
         {
             if (AppointmentItem == null)
                 return;
-            Marshal.ReleaseComObject(AppointmentItem);
+            ComObjects.Release(AppointmentItem);
             AppointmentItem = null;
         }
 
@@ -366,7 +367,7 @@ namespace Sysato.Outlook
                 {
                     // The Application object from the item is released as soon as the namespace
                     // has been obtained.
-                    Marshal.ReleaseComObject(application);
+                    ComObjects.Release(application);
                 }
 
                 if (nameSpace == null)
@@ -385,9 +386,9 @@ namespace Sysato.Outlook
                 // after the namespace was obtained.
                 if (nameSpace != null)
                 {
-                    Marshal.ReleaseComObject(nameSpace);
+                    ComObjects.Release(nameSpace);
                     if (store != null) 
-                        Marshal.ReleaseComObject(store);
+                        ComObjects.Release(store);
                 }
             }
         }
@@ -405,17 +406,17 @@ namespace Sysato.Outlook
             switch (AppointmentItem.MeetingStatus)
             {
                 case Office.OlMeetingStatus.olNonMeeting:
-                    return MeetingType.Appointment;
+                    return MeetingType.Meeting;
                 case Office.OlMeetingStatus.olMeeting:
-                    return MeetingType.Organizer;
+                    return MeetingType.MeetingRequest;
                 case Office.OlMeetingStatus.olMeetingReceived:
-                    return MeetingType.Attendee;
+                    return MeetingType.MeetingRequestUpdate;
                 case Office.OlMeetingStatus.olMeetingCanceled:
-                    return MeetingType.Cancelled;
+                    return MeetingType.MeetingCancellation;
                 case Office.OlMeetingStatus.olMeetingReceivedAndCanceled:
-                    // A meeting that was received and then cancelled is reported as Exception, not
-                    // Cancelled. SetMeetingType maps the same pair back.
-                    return MeetingType.Exception;
+                    // A meeting that was received and then cancelled is reported as NotSupported, not
+                    // MeetingCancellation. SetMeetingType maps the same pair back.
+                    return MeetingType.NotSupported;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -425,19 +426,19 @@ namespace Sysato.Outlook
         {
             switch (value)
             {
-                case MeetingType.Organizer:
+                case MeetingType.MeetingRequest:
                     AppointmentItem.MeetingStatus = Office.OlMeetingStatus.olMeeting;
                     break;
-                case MeetingType.Attendee:
+                case MeetingType.MeetingRequestUpdate:
                     AppointmentItem.MeetingStatus = Office.OlMeetingStatus.olMeetingReceived;
                     break;
-                case MeetingType.Exception:
+                case MeetingType.NotSupported:
                     AppointmentItem.MeetingStatus = Office.OlMeetingStatus.olMeetingReceivedAndCanceled;
                     break;
-                case MeetingType.Cancelled:
+                case MeetingType.MeetingCancellation:
                     AppointmentItem.MeetingStatus = Office.OlMeetingStatus.olMeetingCanceled;
                     break;
-                case MeetingType.Appointment:
+                case MeetingType.Meeting:
                     AppointmentItem.MeetingStatus = Office.OlMeetingStatus.olNonMeeting;
                     break;
                 default:

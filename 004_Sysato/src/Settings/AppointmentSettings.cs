@@ -14,6 +14,8 @@ namespace Sysato.Settings
     /// </summary>
     public class AppointmentSettings<T> : Settings<T> where T : class
     {
+        private readonly IOutlookAppointment appointment;
+
         private readonly StringBuilder stringBuilder;
 
         private T cacheItem;

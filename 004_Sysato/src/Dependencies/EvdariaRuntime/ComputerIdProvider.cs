@@ -31,7 +31,7 @@ namespace Sysato.Dependencies.EvdariaRuntime
         private IComputerIdWrapper GetComputerIdWrapper()
         {
             // An Unknown architecture falls through to the x86 library.
-            if (this.officeArchitectureProvider.GetOutlookArchitecture() == OfficeArchitecture.M64)
+            if (this.officeArchitectureProvider.GetOutlookArchitecture() == OfficeArchitecture.x64)
             {
                 return new ComputerIdx64Wrapper();
             }

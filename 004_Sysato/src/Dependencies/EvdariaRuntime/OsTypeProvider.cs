@@ -39,7 +39,7 @@ namespace Sysato.Dependencies.EvdariaRuntime
 
         private IOsTypeWrapper GetOsTypeWrapper()
         {
-            if (this.officeArchitectureProvider.GetOutlookArchitecture() == OfficeArchitecture.M64)
+            if (this.officeArchitectureProvider.GetOutlookArchitecture() == OfficeArchitecture.x64)
             {
                 return new OsTypex64Wrapper();
             }

@@ -19,7 +19,7 @@ namespace Sysato.Dependencies.SystemInformation
         }
 
         [TraceCall("Get office architecture")]
-        [HandleException("Office architecture error", OfficeArchitecture.Unknown)]
+        [HandleException("Office architecture error", OfficeArchitecture.Unknow)]
         public virtual OfficeArchitecture GetOutlookArchitecture()
         {
             // Unknown is also cached, so the registry is read only once per instance.
@@ -34,13 +34,13 @@ namespace Sysato.Dependencies.SystemInformation
             RegistryKey officeRegistryKey = Registry.LocalMachine.OpenSubKey(outlookOfficePath, false);
             if (officeRegistryKey == null)
             {
-                return OfficeArchitecture.Unknown;
+                return OfficeArchitecture.Unknow;
             }
 
             var officeBitness = (string)officeRegistryKey.GetValue("Bitness");
             
             // when the key does not exists the office is 32 bit
-            return string.Equals(officeBitness, "x64", StringComparison.InvariantCultureIgnoreCase) ? OfficeArchitecture.M64 : OfficeArchitecture.M32;
+            return string.Equals(officeBitness, "x64", StringComparison.InvariantCultureIgnoreCase) ? OfficeArchitecture.x64 : OfficeArchitecture.x86;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Sysato.Outlook.Extensions
                 case OlRecurrenceState.olApptMaster:
                     return RecurrenceState.Master;
                 case OlRecurrenceState.olApptOccurrence:
-                    return RecurrenceState.Occurrence;
+                    return RecurrenceState.Occurence;
                 case OlRecurrenceState.olApptException:
                     return RecurrenceState.Exception;
                 // Any value that is not known falls back to NotRecurring rather than throwing.

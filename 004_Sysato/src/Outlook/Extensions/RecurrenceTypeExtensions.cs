@@ -1,5 +1,6 @@
 using Sysato.Outlook.Infrastructure.Enums;
 using Microsoft.Office.Interop.Outlook;
+using RecurrencePattern = Sysato.Outlook.Infrastructure.Enums.RecurrencePattern;
 
 namespace Sysato.Outlook.Extensions
 {
@@ -19,11 +20,11 @@ namespace Sysato.Outlook.Extensions
                 case OlRecurrenceType.olRecursMonthly:
                     return RecurrencePattern.Monthly;
                 case OlRecurrenceType.olRecursMonthNth:
-                    return RecurrencePattern.MonthNth;
+                    return RecurrencePattern.MonthlyNth;
                 case OlRecurrenceType.olRecursYearly:
                     return RecurrencePattern.Yearly;
                 case OlRecurrenceType.olRecursYearNth:
-                    return RecurrencePattern.YearNth;
+                    return RecurrencePattern.YearlyNth;
                 // Any value that is not known falls back to Daily rather than throwing.
                 default:
                     return RecurrencePattern.Daily;
