@@ -171,11 +171,9 @@ namespace Microsoft.Practices.Unity
 
         public IUnityContainer RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers)
         {
+            // The mapped type is only looked at when it is resolved, so a type that can't load here
+            // (a WPF window under Mono) can still be registered.
             to = to ?? from;
-            if (from == null || !from.IsAssignableFrom(to))
-            {
-                throw new ArgumentException(string.Format("{0} cannot be registered as {1}.", to, from));
-            }
             var registration = new Registration
             {
                 To = to,
