@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Threading;
 using MeetingService;
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Newtonsoft.Json;
 using OutlookStandIn;
@@ -28,6 +29,7 @@ namespace Sysato.Tests.Addin
     public sealed class AddinRun
     {
         private static AddinRun current;
+        private readonly string home;
 
         static AddinRun()
         {
@@ -36,14 +38,15 @@ namespace Sysato.Tests.Addin
 
         private AddinRun(bool storedTicket, Action<MeetingServiceHost> setService)
         {
-            var home = Path.Combine(Path.GetTempPath(), "sysato-" + Guid.NewGuid().ToString("N"));
+            home = Path.Combine(Path.GetTempPath(), "sysato-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
             MemoryCache.Default.Remove("IsSupportedCache");
             setService?.Invoke(Service);
             Service.Start();
             Host = new OutlookHost("Anna Example", MeetingServiceHost.InternationalEmail);
             DataFolder = Host.Module.applicationPath;
-            LogFile = Path.Combine(home, "join.me for Outlook", "Sysato.log");
+            LogFile = Path.Combine(DataFolder, "Sysato.log");
             Directory.CreateDirectory(DataFolder);
             var site = Service.BaseUrl;
             File.WriteAllText(Path.Combine(DataFolder, "config.json"), JsonConvert.SerializeObject(new
@@ -58,7 +61,7 @@ namespace Sysato.Tests.Addin
             }));
             if (storedTicket)
             {
-                WriteTicket(MeetingServiceHost.InternationalTicket);
+                WriteTicket(MeetingServiceHost.InternationalEmail, MeetingServiceHost.InternationalTicket);
             }
         }
 
@@ -127,10 +130,30 @@ namespace Sysato.Tests.Addin
             }
         }
 
-        public void WriteTicket(string ticket)
+        /// <summary>
+        /// Sets one value of the add-in's config.json (before the add-in starts).
+        /// </summary>
+        public void Configure(string key, string value)
+        {
+            var path = Path.Combine(DataFolder, "config.json");
+            var config = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(path));
+            config[key] = value;
+            File.WriteAllText(path, config.ToString());
+        }
+
+        /// <summary>
+        /// Waits for what the start-up began: the auto-login and the cached version check, after
+        /// which a login check answers at once.
+        /// </summary>
+        public void LoggedIn()
+        {
+            Until(() => Caption("adxRibbonButton_66382edb556b44789de48b8a37d69ec6") == "Log out" && MemoryCache.Default.Get("IsSupportedCache") != null, "the auto-login");
+        }
+
+        public void WriteTicket(string email, string ticket)
         {
             File.WriteAllText(Path.Combine(DataFolder, "ticket.xml"),
-                "<LoginTicket><Email>" + MeetingServiceHost.InternationalEmail + "</Email><Ticket>" + ticket + "</Ticket></LoginTicket>");
+                "<LoginTicket><Email>" + email + "</Email><Ticket>" + ticket + "</Ticket></LoginTicket>");
         }
 
         public string Caption(string id)
@@ -139,6 +162,33 @@ namespace Sysato.Tests.Addin
         }
 
         public string Log => File.Exists(LogFile) ? File.ReadAllText(LogFile) : string.Empty;
+
+        public IUnityContainer Container { get; private set; }
+
+        public IEventAggregator Events => Container.Resolve<IEventAggregator>();
+
+        /// <summary>
+        /// An executable script under the run's home folder that records its arguments in the file
+        /// named path + ".log" (Mono runs a started file itself, but does not hand a URL to
+        /// xdg-open).
+        /// </summary>
+        public string Script(string name)
+        {
+            var path = Path.Combine(home, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "#!/bin/sh\necho \"$@\" >> \"" + path + ".log\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
+            return path;
+        }
+
+        /// <summary>
+        /// Waits until the script ran, and gives its arguments.
+        /// </summary>
+        public string Ran(string script)
+        {
+            Until(() => File.Exists(script + ".log") && File.ReadAllText(script + ".log").EndsWith("\n"), script + " to run");
+            return File.ReadAllText(script + ".log").Trim();
+        }
 
         /// <summary>
         /// Registered after the dialogs' module, so its doubles replace the WPF dialog and busy
@@ -155,6 +205,7 @@ namespace Sysato.Tests.Addin
 
             public void Initialize()
             {
+                current.Container = container;
                 container.RegisterInstance(current.Dialog.Object);
                 container.RegisterInstance(current.Busy.Object);
             }
