@@ -38,6 +38,11 @@ namespace Sysato
         internal readonly string applicationPath;
 
         /// <summary>
+        /// The data folder of the add-in last created, where the log file is written.
+        /// </summary>
+        internal static string DataFolder { get; private set; }
+
+        /// <summary>
         /// All constant sender names for UIs
         /// </summary>
         private readonly Dictionary<RibbonItem, IADXRibbonComponent> ribbonItems;
@@ -216,6 +221,7 @@ namespace Sysato
             // "<AppData>\join.me for Outlook".
             applicationPath = Environment.GetFolderPath(
                 Environment.SpecialFolder.ApplicationData) + @"\join.me for Outlook";
+            DataFolder = applicationPath;
             releaseAppointmentItemAfterActivated = true;
             // Marks every Add-in Express error as handled and logs it, so errors are not reported
             // to the host by the framework.

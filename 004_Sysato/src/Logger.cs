@@ -8,20 +8,17 @@ using Microsoft.Practices.Prism.PubSubEvents;
 namespace Sysato
 {
     /// <summary>
-    /// Writes the add-in's log file under its data folder; Debug entries only when the settings
+    /// Writes the add-in's log file in its data folder; Debug entries only when the settings
     /// ask for debugging. Sign-in state changes are logged too.
     /// </summary>
     public class Logger : ILogger
     {
         private readonly object sync = new object();
         private readonly ISysatoConfig config;
-        private readonly string path;
 
         public Logger(ISysatoConfig config, IEventAggregator eventAggregator)
         {
             this.config = config;
-            path = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "join.me for Outlook", "Sysato.log");
             eventAggregator.GetEvent<UserStateChangedEvent>().Subscribe(user =>
                 Log(string.Format("User state {0} ({1})", user.UserState, user.SysatoEmail), Category.Info, Priority.None));
         }
@@ -51,7 +48,8 @@ namespace Sysato
         {
             lock (sync)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                var path = Path.Combine(AddinModule.DataFolder, "Sysato.log");
+                Directory.CreateDirectory(AddinModule.DataFolder);
                 File.AppendAllText(path, string.Format("{0:u} {1}: {2}{3}", DateTime.Now, category, text, Environment.NewLine));
             }
         }

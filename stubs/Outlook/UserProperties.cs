@@ -14,7 +14,7 @@ namespace OutlookStandIn
 {
     public class OutlookUserProperties : UserProperties
     {
-        internal List<OutlookUserProperty> Items { get; } = new List<OutlookUserProperty>();
+        public List<OutlookUserProperty> Items { get; } = new List<OutlookUserProperty>();
 
         // By name or by position; null when there is no such property.
         public UserProperty this[object Index] => Index is string name ? Items.FirstOrDefault(property => property.Name == name) : Items.ElementAtOrDefault(Convert.ToInt32(Index) - 1);
