@@ -39,8 +39,8 @@ namespace Sysato.Logic
             this.IsEnableToStartMeeting = appointment.IsEnableToStartMeeting;
             this.IsEditedMeeting = appointment.IsEditedMeeting;
             this.IsNewMeeting = appointment.IsNewMeeting;
-            // NotModifiedMeetingData is not copied here and stays null.
             this.MeetingData = appointment.MeetingData;
+            this.NotModifiedMeetingData = appointment.NotModifiedMeetingData;
 
             this.RecurrenceState = appointment.RecurrenceState;
             this.NotModifiedEndUtc = appointment.NotModifiedEndUtc;

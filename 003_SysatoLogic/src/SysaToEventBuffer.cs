@@ -55,7 +55,7 @@ namespace Sysato.Logic
         private Task SendCurrentMeetingDelayed(Guid appointmentGuid, MeetingType meetingType)
         {
             return Task.Run(
-                () =>
+                async () =>
                     {
                         // This blocks a thread-pool thread for the delay rather than awaiting it.
                         Thread.Sleep(SendDelay);
@@ -72,17 +72,18 @@ namespace Sysato.Logic
                             }
 
                             appointmentToProcess = this.preparedAppointmentDataDictionary[appointmentGuid];
+                            this.preparedAppointmentDataDictionary.Remove(appointmentGuid);
                         }
 
                         // Only MeetingCancellation is routed differently; every other meeting type is sent as
-                        // an update. The entry is never removed from the dictionary after sending.
+                        // an update. The returned task ends when the sending has ended, with its error.
                         if (meetingType == MeetingType.MeetingCancellation)
                         {
-                            sysaToSender.CancelMeeting(appointmentToProcess);
+                            await sysaToSender.CancelMeeting(appointmentToProcess);
                             return;
                         }
 
-                        sysaToSender.SendUpdate(appointmentToProcess);
+                        await sysaToSender.SendUpdate(appointmentToProcess);
                     });
         }
     }

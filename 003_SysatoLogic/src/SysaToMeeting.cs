@@ -152,12 +152,12 @@ namespace Sysato.Logic
             }
             catch (AggregateException aggregateException)
             {
-                // Inner exceptions that are not DataServiceException reach HandleException as
-                // null; it then logs null and shows the generic error. Returning true marks every
+                // Inner exceptions that are not DataServiceException reach HandleException wrapped
+                // in one, so they are logged and show the generic error. Returning true marks every
                 // inner exception as handled.
                 aggregateException.Handle(x =>
                 {
-                    this.HandleException(x as DataServiceException);
+                    this.HandleException(x as DataServiceException ?? new DataServiceException(x.Message, innerException: x));
 
                     return true;
                 });
@@ -211,7 +211,7 @@ namespace Sysato.Logic
             {
                 aggregateException.Handle(x =>
                 {
-                    this.HandleException(x as DataServiceException);
+                    this.HandleException(x as DataServiceException ?? new DataServiceException(x.Message, innerException: x));
 
                     return true;
                 });
@@ -263,7 +263,7 @@ namespace Sysato.Logic
             {
                 aggregateException.Handle(x =>
                 {
-                    this.HandleException(x as DataServiceException);
+                    this.HandleException(x as DataServiceException ?? new DataServiceException(x.Message, innerException: x));
 
                     return true;
                 });
@@ -302,17 +302,15 @@ namespace Sysato.Logic
             }
 
             var processStartInfo = new ProcessStartInfo(this.systemInfo.SysaToRegistryPath, $"-url {startMeeting.StickyUrl}") { UseShellExecute = true };
-            // This replaces the whole process Path variable with the client's folder; it is not
-            // appended.
-            Environment.SetEnvironmentVariable("Path", Path.GetDirectoryName(this.systemInfo.SysaToRegistryPath));
+            // The client's folder is put in front of the process Path, which keeps its other folders.
+            Environment.SetEnvironmentVariable("Path", Path.GetDirectoryName(this.systemInfo.SysaToRegistryPath) + Path.PathSeparator + Environment.GetEnvironmentVariable("Path"));
             logger.Log(string.Format("Start join.me meeting with installed client. join.me path is: {0} argument: {1}", processStartInfo.FileName, processStartInfo.Arguments), Microsoft.Practices.Prism.Logging.Category.Info, Microsoft.Practices.Prism.Logging.Priority.None);
 
             Process.Start(processStartInfo);
         }
 
         /// <summary>
-        /// Accepts null, as in the AggregateException handlers; only the exit-point id check guards
-        /// against it.
+        /// Accepts null; only the exit-point id check guards against it.
         /// </summary>
         private void HandleException(DataServiceException exception)
         {

@@ -101,9 +101,7 @@ namespace Sysato.Logic
             {
                 throw new ArgumentNullException("appointment");
             }
-            // The validation result is ignored here, so a Failed status does not stop the call;
-            // use ValidateCancel to throw on it.
-            validator.ValidateOne(appointment, ValidatorRule.HasMeetingId);
+            ValidateCancel(appointment);
             try
             {
                 jmBusyIndicator.ShowUpdateBusyIndicator(resourceManager["SysaToSender_Canceling"]);

@@ -82,10 +82,27 @@ namespace Sysato.Tests.Logic
         public async Task BufferedEventIsSentAfterTheDelay(MeetingType type, string call)
         {
             var sender = new Fake<ISysaToSender>();
+            var sentData = new MeetingData();
 
-            await new SysaToEventBuffer(sender.Object).BufferEventForDelayedSending(Sent(Appointment(), 5).Object, type);
+            await new SysaToEventBuffer(sender.Object).BufferEventForDelayedSending(Sent(Appointment(), 5).With("NotModifiedMeetingData", sentData).Object, type);
 
-            Assert.Equal(5, ((IAppointmentData)sender.Args(call).Single()[0]).MeetingId);
+            var snapshot = (IAppointmentData)sender.Args(call).Single()[0];
+            Assert.Equal(5, snapshot.MeetingId);
+            Assert.Same(sentData, snapshot.NotModifiedMeetingData);
+        }
+
+        [Fact]
+        public async Task FailedBufferedSendFailsTheBuffersTask()
+        {
+            var sending = new TaskCompletionSource<bool>();
+            var sender = new Fake<ISysaToSender>().On("SendUpdate", a => sending.Task);
+
+            var buffered = new SysaToEventBuffer(sender.Object).BufferEventForDelayedSending(Sent(Appointment()).Object, MeetingType.MeetingRequest);
+            await Task.Delay(1500);
+            Assert.False(buffered.IsCompleted);
+            sending.SetException(new DataServiceException("down"));
+
+            await Assert.ThrowsAsync<DataServiceException>(() => buffered);
         }
 
         [Fact]
