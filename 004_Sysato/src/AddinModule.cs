@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using System.Windows.Threading;
 using AddinExpress.MSO;
 using Sysato.Logic;
 using Sysato.Outlook;
@@ -340,13 +341,19 @@ namespace Sysato
             ribbonUi = ribbon;
         }
 
-        private async void OnItemSend(object sender, ADXOlItemSendEventArgs e)
+        private void OnItemSend(object sender, ADXOlItemSendEventArgs e)
         {
             try
             {
                 // Only a Canceled result stops the send. Any other state, a non-meeting item
-                // (passed as null) or an exception lets the item go out.
-                var itemState = await this.outlook.HandleMeetingEvent(e.Item as MeetingItem);
+                // (passed as null) or an exception lets the item go out. The send event is
+                // synchronous, so the dispatcher runs in a nested frame until the handling ends.
+                var handling = this.outlook.HandleMeetingEvent(e.Item as MeetingItem);
+                var dispatcher = Dispatcher.CurrentDispatcher;
+                var frame = new DispatcherFrame();
+                handling.ContinueWith(_ => dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => frame.Continue = false)));
+                Dispatcher.PushFrame(frame);
+                var itemState = handling.GetAwaiter().GetResult();
                 if (itemState == SendMeetingState.Canceled)
                 {
                     e.Cancel = true;
@@ -505,7 +512,7 @@ namespace Sysato
 
         private void OnInspectorDeactivate(object sender, object inspector, string folderName)
         {
-            syncAgent.StopButtonStateSync();
+            syncAgent?.StopButtonStateSync();
 
             // Nothing more to clear when the last activated inspector did not hold an appointment.
             if (InspectedAppointmentItem == null) return;
@@ -515,11 +522,12 @@ namespace Sysato
 
         private void OnInspectorClose(object sender, object inspector, string folderName)
         {
-            syncAgent.StopButtonStateSync();
+            syncAgent?.StopButtonStateSync();
 
-            // Returns before the edited-appointments cleanup when no appointment was tracked, so
-            // closing a mail or other inspector leaves that set untouched.
-            if (InspectedAppointmentItem == null) return;
+            // Returns before the edited-appointments cleanup when the closing inspector holds no
+            // appointment, so closing a mail or other inspector leaves that set untouched. The
+            // tracked item is not asked: the deactivate before a close has already cleared it.
+            if (!((inspector as Inspector)?.CurrentItem is AppointmentItem)) return;
 
             InspectedAppointmentItem = null;
 

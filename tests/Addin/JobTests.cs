@@ -2,10 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.Caching;
 using System.Text;
 using System.Xml.Serialization;
 using MeetingService;
 using Microsoft.Office.Interop.Outlook;
+using Microsoft.Practices.Unity;
 using Microsoft.Win32;
 using OutlookStandIn;
 using Sysato.Logic;
@@ -89,6 +91,9 @@ namespace Sysato.Tests.Addin
 
                 Assert.Equal(Email, run.Caption(LoggedInName));
                 Assert.Contains(MeetingServiceHost.InternationalTicket, File.ReadAllText(ticket));
+                var loggedIn = ((Sysato.Outlook.Outlook)run.Container.Resolve<Sysato.Interfaces.IOutlook>()).IsUserLoggedIn();
+                run.Until(() => loggedIn.IsCompleted, "the login check");
+                Assert.True(loggedIn.Result);
                 run.Host.Click(LogInOut);
                 Assert.Equal("Log in", run.Caption(LogInOut));
                 Assert.Equal("Not logged in", run.Caption(LoggedInName));
@@ -286,6 +291,12 @@ namespace Sysato.Tests.Addin
                 run.Until(() => Property(series, "jmMeetingId") != null, "the meeting id");
                 var meeting = run.Service.Meetings.Values.Single();
 
+                // An update that the service refuses ends the send's handling with its error.
+                meeting.Cancelled = true;
+                Assert.True(run.Host.Send(series));
+                run.Until(() => run.Log.Contains("Could not handle item send event"), "the refused update");
+                meeting.Cancelled = false;
+
                 series.MeetingStatus = OlMeetingStatus.olMeetingCanceled;
                 var sent = DateTime.UtcNow;
                 Assert.True(run.Host.Send(series));
@@ -301,6 +312,8 @@ namespace Sysato.Tests.Addin
             AddinRun.Run(run =>
             {
                 var item = Scheduled(run, string.Empty);
+                // The version check then asks the service, so the send event has to wait for it.
+                MemoryCache.Default.Remove("IsSupportedCache");
 
                 Assert.False(run.Host.Send(item));
 
@@ -353,15 +366,18 @@ namespace Sysato.Tests.Addin
 
                 var client = run.Script("client");
                 Registry.CurrentUser.CreateSubKey(ClientKey).SetValue("DisplayIcon", client);
+                Environment.SetEnvironmentVariable("Path", "/usr/bin");
                 try
                 {
                     run.Host.Click(Start);
                     Assert.StartsWith("-url " + run.Service.BaseUrl, run.Ran(client));
                     Assert.Equal(2, run.Service.Meetings.Values.Single().Starts);
+                    Assert.Equal(Path.GetDirectoryName(client) + Path.PathSeparator + "/usr/bin", Environment.GetEnvironmentVariable("Path"));
                 }
                 finally
                 {
                     Registry.CurrentUser.DeleteSubKeyTree(ClientKey);
+                    Environment.SetEnvironmentVariable("Path", null);
                 }
             });
         }
@@ -407,6 +423,7 @@ namespace Sysato.Tests.Addin
 
                 item.Display();
                 AppointmentStateManager.EditedAppointments.Add(item.EntryID);
+                run.Host.Deactivate(run.Outlook.Inspector);
                 run.Host.Close(run.Outlook.Inspector);
                 Assert.DoesNotContain(item.EntryID, AppointmentStateManager.EditedAppointments);
             });

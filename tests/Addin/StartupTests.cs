@@ -1,5 +1,8 @@
+using System.IO;
 using System.Linq;
 using MeetingService;
+using Sysato.Dependencies;
+using Sysato.Settings;
 using Xunit;
 
 namespace Sysato.Tests.Addin
@@ -23,6 +26,16 @@ namespace Sysato.Tests.Addin
 
                 Assert.Contains(run.Service.TrackedUsers, u => u.UserId == "tracking-anna");
             });
+        }
+
+        [Fact]
+        public void ConfigWhoseFileIsMissingTakesTheBuiltInSettings()
+        {
+            var missing = new JmFileSystem(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+
+            var config = new SysaToConfig(missing, new JmAppSettings());
+
+            Assert.Equal(new JmAppSettings().BaseSysaToUrl, config.BaseSysaToUrl);
         }
     }
 }

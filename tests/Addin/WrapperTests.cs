@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using MeetingService;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Practices.Unity;
 using Newtonsoft.Json;
 using OutlookStandIn;
 using Sysato.Outlook.Infrastructure.Interfaces;
+using Sysato.Interfaces;
 using Sysato.Outlook.Infrastructure.Models;
+using Sysato.Outlook.Infrastructure.Models.User;
 using Xunit;
 
 namespace Sysato.Tests.Addin
@@ -73,12 +76,35 @@ namespace Sysato.Tests.Addin
                     Assert.Equal((byte)OlDaysOfWeek.olMonday, data.RecurrenceData.DayOfWeekMask);
                     Assert.Equal(tuesday.AddDays(-1), data.RecurrenceData.PatternStartDate);
                     Assert.Equal(tuesday.AddDays(20), data.RecurrenceData.PatternEndDate);
+
+                    // 21:00 on the 31st in New York is the 1st in UTC.
+                    Environment.SetEnvironmentVariable("TZ", "America/New_York");
+                    TimeZoneInfo.ClearCachedData();
+                    var last = Enumerable.Range(0, 62).Select(d => Day.AddDays(d)).First(d => d.Day == 31);
+                    var monthly = run.Outlook.AddSeries("Monthly", last.AddHours(21), last.AddHours(22), OlRecurrenceType.olRecursMonthly, last.AddMonths(3));
+                    monthly.UserProperties.Add("jmMeeting", OlUserPropertyType.olText).Value = JsonConvert.SerializeObject(new MeetingData { UserEmail = MeetingServiceHost.InternationalEmail });
+                    Assert.Equal((byte)1, factory.Create(monthly).Appointment.MeetingData.RecurrenceData.DayOfMonth);
                 }
                 finally
                 {
                     Environment.SetEnvironmentVariable("TZ", zone);
                     TimeZoneInfo.ClearCachedData();
                 }
+            });
+        }
+
+        [Fact]
+        public void SettingsSavedAgainInTheAppointmentReplaceTheEarlierOnes()
+        {
+            Run((run, factory) =>
+            {
+                var item = run.Outlook.AddAppointment("Review", Day.AddHours(10), Day.AddHours(11));
+                var settings = run.Container.Resolve<IAppointmentSettingsFactory>().Create(factory.Create(item));
+
+                settings.Save(new UserSettings { AccessCode = "1" });
+                settings.Save(new UserSettings { AccessCode = "2" });
+
+                Assert.Equal("2", settings.Load().AccessCode);
             });
         }
 

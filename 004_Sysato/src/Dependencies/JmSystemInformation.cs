@@ -84,8 +84,12 @@ namespace Sysato.Dependencies
             {
                 try
                 {
-                    var result = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).FirstOrDefault();
-                    return result != null ? result.ToString() : "Unknown";
+                    using (var searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+                    using (var objects = searcher.Get())
+                    {
+                        var result = objects.Cast<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).FirstOrDefault();
+                        return result != null ? result.ToString() : "Unknown";
+                    }
                 }
                 catch
                 {

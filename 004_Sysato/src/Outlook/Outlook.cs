@@ -218,7 +218,7 @@ namespace Sysato.Outlook
 
         public async Task<bool> IsUserLoggedIn()
         {
-            return !(await authService.Login());
+            return await authService.Login();
         }
 
         public async Task<SendMeetingState> HandleMeetingEvent(MeetingItem meetingItem)
@@ -314,8 +314,8 @@ namespace Sysato.Outlook
 
                 if (isRecurringDeleteOrUpdate)
                 {
-                    await sysatoEventBuffer.BufferEventForDelayedSending(appointment.Appointment, meetingType)
-                        .ContinueWith(_ => SetSentAppointmentProperties(appointmentId));
+                    await sysatoEventBuffer.BufferEventForDelayedSending(appointment.Appointment, meetingType);
+                    SetSentAppointmentProperties(appointmentId);
 
                     return success ? SendMeetingState.InProgress : SendMeetingState.Canceled;
                 }

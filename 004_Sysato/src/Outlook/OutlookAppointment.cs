@@ -600,10 +600,14 @@ namespace Sysato.Outlook
             }
 
             // A shift before day 1 wraps to 31. For example, DayOfMonth 1 with a difference of -1
-            // gives 0, which becomes 31. A shift the other way can give 32.
+            // gives 0, which becomes 31. A shift the other way past 31 wraps to 1.
             if (dayOfMonth <= 0)
             {
                 dayOfMonth = 31;
+            }
+            else if (dayOfMonth > 31)
+            {
+                dayOfMonth = 1;
             }
 
             return (byte) dayOfMonth;
@@ -741,7 +745,6 @@ namespace Sysato.Outlook
 
                 if (recipients == null)
                 {
-                    retEmails.Add(userMailAddress);
                     return retEmails.ToArray();
                 }
 

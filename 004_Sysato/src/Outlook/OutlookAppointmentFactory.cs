@@ -134,8 +134,13 @@ namespace Sysato.Outlook
                     return null;
                 }
 
-                // The inspector's current item may not be an appointment, and then this is null.
+                // The inspector's current item may not be an appointment, and then nothing is copied.
                 var sourceAppointment = GetAppointmentItem(inspector.Value);
+                if (sourceAppointment == null)
+                {
+                    return null;
+                }
+
                 var destinationItem = application.CreateItem(OlItemType.olAppointmentItem) as AppointmentItem;
                 destinationItem.MeetingStatus = OlMeetingStatus.olMeeting;
                 // Times are copied only while the source meeting still ends in the future.

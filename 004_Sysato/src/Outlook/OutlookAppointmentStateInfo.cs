@@ -135,6 +135,8 @@ namespace Sysato.Outlook
         {
             if (AppointmentItem == null)
                 return;
+            if (Organizer.IsValueCreated && Organizer.Value != null)
+                ComObjects.Release(Organizer.Value);
             ComObjects.Release(AppointmentItem);
             AppointmentItem = null;
         }

@@ -29,8 +29,8 @@ namespace Sysato.Settings
         [HandleException("Save user settings error")]
         public override void Save(T item)
         {
-            // The writer appends to the shared stringBuilder, so UserSettings receives everything
-            // accumulated in it.
+            // The shared stringBuilder is emptied first, so UserSettings receives only this item.
+            this.stringBuilder.Clear();
             using (TextWriter writer = new StringWriter(this.stringBuilder))
             {
                 var serializer = new XmlSerializer(typeof(T));

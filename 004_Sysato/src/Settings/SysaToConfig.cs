@@ -18,9 +18,9 @@ namespace Sysato.Settings
 
         public SysaToConfig(IFile configFile, ISysatoConfig defaultConfig)
         {
-            // With no file given, every value is copied from defaultConfig and configFile stays
-            // null, so ReadSetting is never reached.
-            if (configFile == null)
+            // With no file given, or none on disk, every value is copied from defaultConfig and
+            // configFile stays null, so ReadSetting is never reached.
+            if (configFile == null || !configFile.Exists())
             {
                 this.Initialize(defaultConfig);
                 return;

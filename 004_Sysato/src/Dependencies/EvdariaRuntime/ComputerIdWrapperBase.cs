@@ -24,12 +24,22 @@ namespace Sysato.Dependencies.EvdariaRuntime
         private string GetAndParseComputerId()
         {
             // The native call gets a 128-byte buffer, and the string is read back as ANSI text
-            // ending in a null byte. The bool result is ignored.
+            // ending in a null byte, at the latest the buffer's last one. A failed call gives null.
             IntPtr ip = Marshal.AllocHGlobal(128);
-            this.GetHostId(ip, 128);
-            string result = Marshal.PtrToStringAnsi(ip);
-            Marshal.FreeHGlobal(ip);
-            return result;
+            try
+            {
+                if (!this.GetHostId(ip, 128))
+                {
+                    return null;
+                }
+
+                Marshal.WriteByte(ip, 127, 0);
+                return Marshal.PtrToStringAnsi(ip);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ip);
+            }
         }
 
         protected abstract bool GetHostId(IntPtr hostId, int len);

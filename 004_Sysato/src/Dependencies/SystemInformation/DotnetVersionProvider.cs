@@ -86,9 +86,9 @@ namespace Sysato.Dependencies.SystemInformation
                             continue;
                         }
 
-                        // Keys are opened here but not disposed.
                         foreach (RegistryKey subKey in versionKey.GetSubKeyNames()
                                                                  .Select(x => versionKey.OpenSubKey(x)).Where(subKey => subKey != null))
+                        using (subKey)
                         {
                             valueVersion = (string)subKey.GetValue(VersionKeyName, string.Empty);
                             if (!string.IsNullOrWhiteSpace(valueVersion) && IsVersionGreater(highestVersion, valueVersion))

@@ -31,13 +31,16 @@ namespace Sysato.Dependencies.SystemInformation
             // Builds a path such as "Software\Microsoft\Office\16.0\Outlook" when the major
             // version is "16".
             var outlookOfficePath = string.Format(@"Software\Microsoft\Office\{0}.0\Outlook", this.officeVersionProvider.GetMajorVersion());
-            RegistryKey officeRegistryKey = Registry.LocalMachine.OpenSubKey(outlookOfficePath, false);
-            if (officeRegistryKey == null)
+            string officeBitness;
+            using (RegistryKey officeRegistryKey = Registry.LocalMachine.OpenSubKey(outlookOfficePath, false))
             {
-                return OfficeArchitecture.Unknow;
-            }
+                if (officeRegistryKey == null)
+                {
+                    return OfficeArchitecture.Unknow;
+                }
 
-            var officeBitness = (string)officeRegistryKey.GetValue("Bitness");
+                officeBitness = (string)officeRegistryKey.GetValue("Bitness");
+            }
             
             // when the key does not exists the office is 32 bit
             return string.Equals(officeBitness, "x64", StringComparison.InvariantCultureIgnoreCase) ? OfficeArchitecture.x64 : OfficeArchitecture.x86;

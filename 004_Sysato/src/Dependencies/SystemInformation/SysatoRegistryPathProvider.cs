@@ -17,8 +17,10 @@ namespace Sysato.Dependencies.SystemInformation
         {
             try
             {
-                var key = Registry.CurrentUser.OpenSubKey(SysaToRegistryPath, false);
-                return key == null ? string.Empty : (string)key.GetValue(DisplayIcon);
+                using (var key = Registry.CurrentUser.OpenSubKey(SysaToRegistryPath, false))
+                {
+                    return key == null ? string.Empty : (string)key.GetValue(DisplayIcon);
+                }
             }
             catch (Exception)
             {
