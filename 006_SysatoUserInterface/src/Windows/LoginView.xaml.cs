@@ -74,7 +74,7 @@ namespace Sysato.UserInterface.Windows
             {
                 dynamic electronicDocument = WebBrowser.ActiveXInstance;
                 double zoomValue = this.GetZoomValue();
-                int apply_percent = Math.Min(1000, Math.Max(100, (int)(zoomValue * zoomValue * 100)));
+                int apply_percent = Math.Min(1000, Math.Max(100, (int)(zoomValue * 100)));
                 electronicDocument.ExecWB(/*OLECMDID_OPTICAL_ZOOM*/ 63, /*OLECMDEXECOPT_DONTPROMPTUSER*/ 2, apply_percent, null);
             }
             catch (Exception)
