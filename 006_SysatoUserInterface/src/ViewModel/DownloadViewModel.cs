@@ -155,7 +155,7 @@ namespace Sysato.UserInterface.ViewModel
             {
                 UseShellExecute = true
             };
-            Environment.SetEnvironmentVariable("Path", Path.GetDirectoryName(temporaryPath));
+            Environment.SetEnvironmentVariable("Path", Path.GetDirectoryName(temporaryPath) + Path.PathSeparator + Environment.GetEnvironmentVariable("Path"));
             Process.Start(startInfo);
             base.EventAggregator.GetEvent<DownloadCloseEvent>().Publish(true);
         }
