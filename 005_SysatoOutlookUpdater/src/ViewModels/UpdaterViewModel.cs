@@ -103,7 +103,7 @@ namespace Sysato.Outlook.Updater.ViewModels
         /// <param name="e"></param>
         void ClientDownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke( new Action(()=>
+            Application.Current.Dispatcher.Invoke( new Action(()=>
             {
                 double totalBytes = double.Parse( e.BytesReceived.ToString( CultureInfo.InvariantCulture));
                 double downloadedBytes = double.Parse( e.TotalBytesToReceive.ToString(CultureInfo.InvariantCulture) );
@@ -132,7 +132,7 @@ namespace Sysato.Outlook.Updater.ViewModels
                     throw e.Error;
                 }
                 Trace.WriteLine("Download Completed");
-                Dispatcher.CurrentDispatcher.Invoke( new Action( () =>
+                Application.Current.Dispatcher.Invoke( new Action( () =>
                 {
                     UpdaterMessage = ResourceManager["Updater_Updating"];
                     IsUpdating=true;
@@ -140,7 +140,7 @@ namespace Sysato.Outlook.Updater.ViewModels
 
                 new UpdateProcess( temporaryPath ).Run();
 
-                Dispatcher.CurrentDispatcher.Invoke( new Action( () =>
+                Application.Current.Dispatcher.Invoke( new Action( () =>
                 {
                     UpdaterMessage = ResourceManager["Updater_StartingOutlook"];
                 } ) );
