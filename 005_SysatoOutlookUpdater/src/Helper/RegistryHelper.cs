@@ -10,12 +10,12 @@ namespace Sysato.Outlook.Updater.Helper
         {
             string registryPath=string.Format( @"{0}\OUTLOOK.EXE",registryBaseKey );
 
-            return Registry.LocalMachine.OpenSubKey( registryPath ).GetValue( "Path" ).ToString();
+            return Registry.LocalMachine.OpenSubKey( registryPath )?.GetValue( "Path" )?.ToString();
         }
 
         public static string GetOPInstallationPath()
         {
-            return Registry.LocalMachine.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE" ).GetValue( "Path" ).ToString();
+            return Registry.LocalMachine.OpenSubKey( @"Software\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE" )?.GetValue( "Path" )?.ToString();
         }
 
     }

@@ -10,7 +10,7 @@ namespace Sysato.Outlook.Updater.Logic
         public OutlookManager()
         {
             string installationPath = RegistryHelper.GetOutlookInstallationPath();
-            outlookProcess=new OutlookManagerProcess( string.Format("{0}\\OUTLOOK.EXE",installationPath));
+            outlookProcess=new OutlookManagerProcess( installationPath == null ? "OUTLOOK.EXE" : string.Format("{0}\\OUTLOOK.EXE",installationPath));
         }
 
         public void StartOutlook()
