@@ -36,14 +36,16 @@ namespace Sysato.Outlook.Updater.Logic
 
         public void Invoke( bool isWaitable )
         {
-            Process proc = new Process()
+            using(Process proc = new Process()
             {
                 StartInfo = processInfo
-            };
-            proc.Start();
-            if(!isWaitable) return;
-            proc.WaitForInputIdle();
-            proc.WaitForExit(  );
+            })
+            {
+                proc.Start();
+                if(!isWaitable) return;
+                proc.WaitForInputIdle();
+                proc.WaitForExit(  );
+            }
         }
     }
 }
