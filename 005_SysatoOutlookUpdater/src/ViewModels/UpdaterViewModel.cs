@@ -151,6 +151,9 @@ namespace Sysato.Outlook.Updater.ViewModels
             catch(Exception ex)
             {
                 Trace.WriteLine(ex);
+                MessageBox.Show( ResourceManager["TechnicalError_Message"], "join.me", MessageBoxButton.OK, MessageBoxImage.Error );
+                try { new OutlookManager().StartOutlook(); } catch(Exception startException) { Trace.WriteLine(startException); }
+                Application.Current.Dispatcher.BeginInvokeShutdown( DispatcherPriority.Input );
             }
         }
         #endregion Events
