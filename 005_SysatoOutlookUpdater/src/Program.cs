@@ -4,8 +4,9 @@ using System.Windows;
 namespace Sysato.Outlook.Updater
 {
     /// <summary>
-    /// Sysato.Outlook.Updater.exe URL LOCALE: the view model reads both from the command line;
-    /// the application ends when it shuts the dispatcher down (or the window is closed).
+    /// Sysato.Outlook.Updater.exe URL LOCALE: the view model reads both from the command line
+    /// (and ends the program with an error message when it can't); the application ends when it
+    /// shuts the dispatcher down (or the window is closed).
     /// </summary>
     public static class Program
     {

@@ -183,6 +183,8 @@ namespace Sysato.Outlook.Updater.ViewModels
             catch(Exception ex)
             {
                 Trace.WriteLine(ex);
+                MessageBox.Show( ResourceManager["TechnicalError_Message"], "join.me", MessageBoxButton.OK, MessageBoxImage.Error );
+                Environment.Exit( 1 );
             }
         }
         
