@@ -151,8 +151,15 @@ namespace Sysato.Outlook.Updater.ViewModels
             catch(Exception ex)
             {
                 Trace.WriteLine(ex);
-                MessageBox.Show( ResourceManager["TechnicalError_Message"], "join.me", MessageBoxButton.OK, MessageBoxImage.Error );
-                try { new OutlookManager().StartOutlook(); } catch(Exception startException) { Trace.WriteLine(startException); }
+                MessageBox.Show( ResourceManager["TechnicalError_Message"], string.Empty, MessageBoxButton.OK, MessageBoxImage.Error );
+                try
+                {
+                    new OutlookManager().StartOutlook();
+                }
+                catch(Exception startException)
+                {
+                    Trace.WriteLine(startException);
+                }
                 Application.Current.Dispatcher.BeginInvokeShutdown( DispatcherPriority.Input );
             }
         }
@@ -183,8 +190,11 @@ namespace Sysato.Outlook.Updater.ViewModels
             catch(Exception ex)
             {
                 Trace.WriteLine(ex);
-                MessageBox.Show( ResourceManager["TechnicalError_Message"], "join.me", MessageBoxButton.OK, MessageBoxImage.Error );
-                Environment.Exit( 1 );
+                if ( downloadUrl == null )
+                {
+                    MessageBox.Show( ResourceManager["TechnicalError_Message"], string.Empty, MessageBoxButton.OK, MessageBoxImage.Error );
+                    Environment.Exit( 1 );
+                }
             }
         }
         
