@@ -524,15 +524,13 @@ namespace Sysato
         {
             syncAgent?.StopButtonStateSync();
 
-            // Returns before the edited-appointments cleanup when the closing inspector holds no
-            // appointment, so closing a mail or other inspector leaves that set untouched. The
-            // tracked item is not asked: the deactivate before a close has already cleared it.
-            if (!((inspector as Inspector)?.CurrentItem is AppointmentItem)) return;
-
             InspectedAppointmentItem = null;
 
             var insp = inspector as Inspector;
 
+            // Only the closing inspector's own item decides the edited-appointments cleanup, so
+            // closing a mail or other inspector leaves that set untouched. The tracked item can't:
+            // the deactivate before a close has already cleared it.
             if (insp?.CurrentItem == null || !(insp.CurrentItem is AppointmentItem))
                 return;
 

@@ -216,8 +216,7 @@ namespace Sysato.Settings
 
         /// <summary>
         /// Returns a new instance built from the file, or this instance itself when the file does
-        /// not exist. In that case Initialize copies the fields onto themselves, so they keep their
-        /// defaults.
+        /// not exist (the constructor takes the defaults before that can happen).
         /// </summary>
         private ISysatoConfig ReadSetting()
         {
