@@ -210,7 +210,7 @@ namespace Sysato.Logic
         {
             get
             {
-                return string.Equals(currentAppointment.OrgnizerAddress, currentAppointment.CurrentUserAddress, StringComparison.InvariantCultureIgnoreCase);
+                return string.Equals(currentAppointment.OrganizerAddress, currentAppointment.CurrentUserAddress, StringComparison.InvariantCultureIgnoreCase);
             }
         }
 

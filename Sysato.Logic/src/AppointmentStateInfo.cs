@@ -70,7 +70,7 @@ namespace Sysato.Logic
         {
             get
             {
-                return string.Equals(outlookAppointmentStateInfo.OrgnizerAddress, outlookAppointmentStateInfo.CurrentUserAddress, StringComparison.InvariantCultureIgnoreCase);
+                return string.Equals(outlookAppointmentStateInfo.OrganizerAddress, outlookAppointmentStateInfo.CurrentUserAddress, StringComparison.InvariantCultureIgnoreCase);
             }
         }
 

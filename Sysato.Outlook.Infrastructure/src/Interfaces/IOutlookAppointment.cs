@@ -16,7 +16,7 @@ namespace Sysato.Outlook.Infrastructure.Interfaces
         RecurrencePattern? RecurrencePattern { get; }
         DateTime? RecurrenceEndUtc { get; }
         string Subject { get; }
-        string OrgnizerName { get; }
+        string OrganizerName { get; }
         string CurrentUserName { get; }
         IAppointmentData Appointment { get; }
         bool IsEditedMeeting { get; }

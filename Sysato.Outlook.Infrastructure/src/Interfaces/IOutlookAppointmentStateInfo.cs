@@ -14,7 +14,7 @@ namespace Sysato.Outlook.Infrastructure.Interfaces
         bool HasAppointment { get; }
         string EntryId { get; }
         string BillingInformation { get; }
-        string OrgnizerAddress { get; }
+        string OrganizerAddress { get; }
         string OrganizerSysatoEmail { get; }
         string CurrentUserAddress { get; }
         string CurrentUserSysatoMail { get; }

@@ -160,7 +160,7 @@ namespace Sysato.Outlook
 
         public string Subject => AppointmentItem.Subject;
 
-        public string OrgnizerName => Organizer.Value.Name;
+        public string OrganizerName => Organizer.Value.Name;
 
         public string CurrentUserName => User.UserName;
 

@@ -63,7 +63,7 @@ namespace Sysato.Outlook
         /// <summary>
         /// Evaluates the organizer lazily, so GetOrganizer is called at most once per instance.
         /// </summary>
-        public string OrgnizerAddress
+        public string OrganizerAddress
         {
             get { return Organizer.Value.Address; }
         }
