@@ -105,9 +105,9 @@ namespace Sysato.Outlook.Updater.ViewModels
         {
             Application.Current.Dispatcher.Invoke( new Action(()=>
             {
-                double totalBytes = double.Parse( e.BytesReceived.ToString( CultureInfo.InvariantCulture));
-                double downloadedBytes = double.Parse( e.TotalBytesToReceive.ToString(CultureInfo.InvariantCulture) );
-                 double dPercentage = (totalBytes / downloadedBytes) * 100;
+                double bytesReceived = double.Parse( e.BytesReceived.ToString( CultureInfo.InvariantCulture));
+                double totalBytes = double.Parse( e.TotalBytesToReceive.ToString(CultureInfo.InvariantCulture) );
+                 double dPercentage = (bytesReceived / totalBytes) * 100;
 
                 UpdaterMessage = string.Format( ResourceManager["Updater_Downloaded"],SizeSuffix(e.BytesReceived),SizeSuffix(e.TotalBytesToReceive),Math.Round(dPercentage,1));
                 
