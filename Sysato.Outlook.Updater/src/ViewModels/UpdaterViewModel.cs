@@ -234,7 +234,7 @@ namespace Sysato.Outlook.Updater.ViewModels
             decimal d = value;
             while ( Math.Round( d / 1024 ) >= 1 )
             {
-                d = d / (decimal)1024;
+                d = d / 1024;
                 i += 1;
             }
             return string.Format( "{0:n1} {1}", d, sizeSuffixes[i] );
