@@ -2,11 +2,11 @@ namespace Sysato.Outlook.Updater.Logic
 {
     public class ExtractExeProcess : ProcessManagerBase
     {
-        private readonly string updaterFolder;
+        private readonly string installerPath;
 
-        public ExtractExeProcess( string updaterFolderPath ) :base( updaterFolderPath )
+        public ExtractExeProcess( string installerFilePath ) :base( installerFilePath )
         {
-            updaterFolder = updaterFolderPath;
+            installerPath = installerFilePath;
         }
         public override void AddArgument( string argument )
         {
