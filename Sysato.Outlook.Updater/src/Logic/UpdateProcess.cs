@@ -4,17 +4,17 @@ namespace Sysato.Outlook.Updater.Logic
 {
     public class UpdateProcess : IUpdateProcess
     {
-        private readonly string path;
+        private readonly string installerFolder;
 
-        public UpdateProcess(string installerPath)
+        public UpdateProcess(string installerFolderPath)
         {
-            path = installerPath;
+            installerFolder = installerFolderPath;
         }
 
         public void Run()
         {
            Trace.WriteLine("Updating");
-            string fullPath = string.Format( "{0}\\joinmesetup.exe",path );               
+            string fullPath = string.Format( "{0}\\joinmesetup.exe",installerFolder );               
             ExtractExeProcess extractExeProcess = new ExtractExeProcess( fullPath );
             extractExeProcess.AddArgument( string.Empty );
             extractExeProcess.SetAdditionalSettings();
