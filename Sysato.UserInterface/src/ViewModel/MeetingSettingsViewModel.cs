@@ -26,7 +26,7 @@ namespace Sysato.UserInterface.ViewModel
 		private DelegateCommand removeCommand;
 		private DelegateCommand continueCommand;
 		private DelegateCommand audioSettingsCommand;
-		private DelegateCommand presonalLinkCommand;
+		private DelegateCommand personalLinkCommand;
 		private DelegateCommand closeCommand;
 
 		public MeetingSettingsViewModel(Meeting meeting, IEventAggregator eventAggregator, IResourceManager resourceManager, ISiteManager siteManager)
@@ -214,7 +214,7 @@ namespace Sysato.UserInterface.ViewModel
 		{
 			get
 			{
-				return this.presonalLinkCommand ?? (this.presonalLinkCommand = new DelegateCommand(this.OpenAccountSettings));
+				return this.personalLinkCommand ?? (this.personalLinkCommand = new DelegateCommand(this.OpenAccountSettings));
 			}
 		}
 		public DelegateCommand CloseCommmand
