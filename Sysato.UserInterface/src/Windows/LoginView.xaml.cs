@@ -72,10 +72,10 @@ namespace Sysato.UserInterface.Windows
         {
             try
             {
-                dynamic electronicDocument = WebBrowser.ActiveXInstance;
+                dynamic activeXBrowser = WebBrowser.ActiveXInstance;
                 double zoomValue = this.GetZoomValue();
                 int apply_percent = Math.Min(1000, Math.Max(100, (int)(zoomValue * 100)));
-                electronicDocument.ExecWB(/*OLECMDID_OPTICAL_ZOOM*/ 63, /*OLECMDEXECOPT_DONTPROMPTUSER*/ 2, apply_percent, null);
+                activeXBrowser.ExecWB(/*OLECMDID_OPTICAL_ZOOM*/ 63, /*OLECMDEXECOPT_DONTPROMPTUSER*/ 2, apply_percent, null);
             }
             catch (Exception)
             {
