@@ -385,9 +385,7 @@ namespace Sysato.UserInterface
             dialog.ShowDialog();
 
             // Read only after the modal ShowDialog has returned.
-            var dialogResult = viewModel.DialogResult;
-
-            return dialogResult == viewModel.NormalButtons.FirstOrDefault(s => s.IsDefault)?.ID;
+            return viewModel.DialogResult == viewModel.NormalButtons.FirstOrDefault(s => s.IsDefault)?.ID;
         }
 
         /// <summary>

@@ -31,8 +31,7 @@ namespace Sysato.UserInterface.Windows
             // Close is called directly on the publishing thread, Prism's default delivery. The
             // close event therefore has to be published on this window's UI thread.
             this.subscriptionToken = this.clientMessageCloseEvent.Subscribe((e) => this.Close());
-            var viewModel = new ClientMessageViewModel(siteInfo, this.WebBrowser, eventAggregator, resourceManager);
-            DataContext = viewModel;
+            DataContext = new ClientMessageViewModel(siteInfo, this.WebBrowser, eventAggregator, resourceManager);
         }
 
         protected override void OnClosed(EventArgs e)
