@@ -33,32 +33,32 @@ namespace Sysato.Logic
                 return dayOfWeekMask;
             }
 
-            int tmp = dayOfWeekMask;
+            int mask = dayOfWeekMask;
             if (utcDayDiff < 0)
             {
                 // Bit 0 wraps around to bit 6 so the day is not lost by the right shift.
-                var isFirstDayFree = ((dayOfWeekMask & 1) == 1);
-                tmp = tmp >> 1;
-                if (isFirstDayFree)
+                var isFirstDaySet = ((dayOfWeekMask & 1) == 1);
+                mask = mask >> 1;
+                if (isFirstDaySet)
                 {
-                    tmp = tmp | 0x40; // 01000000
+                    mask = mask | 0x40; // 01000000
                 }
             }
             else
             {
                 // Example: 0x41 shifted forward becomes 0x82; bit 6 wraps to bit 0 and masking
                 // gives 0x03.
-                var isLastDayFree = ((dayOfWeekMask & 64) == 64);
-                tmp = tmp << 1;
-                if (isLastDayFree)
+                var isLastDaySet = ((dayOfWeekMask & 64) == 64);
+                mask = mask << 1;
+                if (isLastDaySet)
                 {
-                    tmp = tmp | 0x1; // 00000001
+                    mask = mask | 0x1; // 00000001
                 }
             }
             // Only the sign of utcDayDiff matters; any magnitude moves the mask by exactly one
             // day.
-            tmp = tmp & 0x7F; // 01111111 //remove last bit
-            return Convert.ToByte(tmp);
+            mask = mask & 0x7F; // 01111111 //remove last bit
+            return Convert.ToByte(mask);
         }
     }
 }
