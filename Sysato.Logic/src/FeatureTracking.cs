@@ -126,8 +126,7 @@ namespace Sysato.Logic
 
         public void Track(Feature feature)
         {
-            TrackingEvent trackingEvent = new TrackingEvent(feature);
-            tracking.Track(new TrackingData(TrackingId, trackingEvent));
+            tracking.Track(new TrackingData(TrackingId, new TrackingEvent(feature)));
         }
 
         public void Send()

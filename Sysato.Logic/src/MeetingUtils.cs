@@ -15,8 +15,7 @@ namespace Sysato.Logic
         {
             // Example: end date 2014-03-10, start 09:30, offset +02:00, duration 60 gives
             // 2014-03-10 08:30 UTC.
-            var tmp = patternEndDate.Add(startTime.TimeOfDay).Subtract(timeZoneOffset);
-            return tmp.Add(new TimeSpan(0, 0, duration, 0));
+            return patternEndDate.Add(startTime.TimeOfDay).Subtract(timeZoneOffset).Add(new TimeSpan(0, 0, duration, 0));
         }
 
         /// <summary>

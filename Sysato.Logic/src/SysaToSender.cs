@@ -82,9 +82,7 @@ namespace Sysato.Logic
                         errorMessage:
                             "The meeting data is empty or null whene plugin would like to send this information to ther join.me service.");
                 }
-                var meetingId = await service.CreateSysatoMeetingAsync(meetingData);
-
-                return meetingId;
+                return await service.CreateSysatoMeetingAsync(meetingData);
             }
             finally 
             {
