@@ -104,7 +104,7 @@ namespace Sysato.Logic
             {
                 jmBusyIndicator.ShowUpdateBusyIndicator(resourceManager["SysaToSender_Canceling"]);
 
-                var m = appointment.MeetingData;
+                var meetingData = appointment.MeetingData;
                 // Anything other than an exception or an occurrence cancels the whole meeting; both
                 // cancel a single occurrence of the series.
                 if ((appointment.RecurrenceState != RecurrenceState.Exception) &&
@@ -118,7 +118,7 @@ namespace Sysato.Logic
                     // set; a null in any of them throws inside the try.
                     await
                         service.CancelSysatoMeetingOccurrenceAsync(appointment.MeetingId.Value,
-                            m.ExceptionOriginalDate.Value, m.RecurrenceData.RecurrenceEndUtc);
+                            meetingData.ExceptionOriginalDate.Value, meetingData.RecurrenceData.RecurrenceEndUtc);
                 }
             }
             finally
@@ -140,12 +140,12 @@ namespace Sysato.Logic
             {
                 jmBusyIndicator.ShowUpdateBusyIndicator(resourceManager["SysaToSender_Updating"]);
 
-                var mData = appointment.MeetingData;
-                if (mData == null)
+                var meetingData = appointment.MeetingData;
+                if (meetingData == null)
                 {
                     throw new ArgumentException("Can not update, meeting data is missing.");
                 }
-                await service.UpdateSysatoMeetingAsync(appointment.MeetingId.Value, mData);
+                await service.UpdateSysatoMeetingAsync(appointment.MeetingId.Value, meetingData);
             }
 
             finally
