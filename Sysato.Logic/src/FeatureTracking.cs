@@ -28,7 +28,7 @@ namespace Sysato.Logic
         public FeatureTracking(IEventAggregator eventAggregator,
             ISysatoConfig config,
             ISysaToSystemInfo systemInfo,
-            Outlook.Infrastructure.Interfaces.Services.IFeatureTracking featureTackingService,
+            Outlook.Infrastructure.Interfaces.Services.IFeatureTracking featureTrackingService,
             ILogger logger,
             IResourceManager resourceManager)
         {
@@ -44,9 +44,9 @@ namespace Sysato.Logic
             {
                 throw new ArgumentNullException("systemInfo");
             }
-            if (featureTackingService == null)
+            if (featureTrackingService == null)
             {
-                throw new ArgumentNullException("featureTackingService");
+                throw new ArgumentNullException("featureTrackingService");
             }
             if (logger == null)
             {
@@ -61,7 +61,7 @@ namespace Sysato.Logic
                 // The computer id must be present because it goes into every Identify call.
                 throw new ArgumentException("Value cannot be empty.", "IsNullOrEmpty");
             }
-            tracking = featureTackingService;
+            tracking = featureTrackingService;
             this.resourceManager = resourceManager;
             this.logger = logger;
             this.computerUniqueId = systemInfo.ComputerId;

@@ -27,19 +27,19 @@ namespace Sysato.Logic
            ISysatoConfig jmConfig,
            IUpdaterService service,
            ISysaToDialog sysaToDialog,
-           IProcess updatProcess,
+           IProcess updaterProcess,
            IResourceManager resourceManager)
         {
             if (jmConfig == null) throw new ArgumentNullException("jmConfig");
             if (service == null) throw new ArgumentNullException("service");
             if (sysaToDialog == null) throw new ArgumentNullException("sysaToDialog");
-            if (updatProcess == null) throw new ArgumentNullException("updatProcess");
+            if (updaterProcess == null) throw new ArgumentNullException("updaterProcess");
             if (resourceManager == null) throw new ArgumentNullException("resourceManager");
 
             this.config = jmConfig;
             this.updaterService = service;
             this.dialog = sysaToDialog;
-            this.process = updatProcess;
+            this.process = updaterProcess;
             this.resourceManager = resourceManager;
         }
 
