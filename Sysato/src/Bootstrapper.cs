@@ -31,7 +31,7 @@ namespace Sysato
     {
         /// <summary>
         /// Modules initialized between the dialogs' module and the logic's; empty in Outlook. The
-        /// job tests add one that puts recording doubles in place of the WPF dialogs, which can't
+        /// tests add one that puts recording doubles in place of the WPF dialogs, which can't
         /// load under Mono.
         /// </summary>
         internal static readonly List<Type> ModulesAfterUserInterface = new List<Type>();
