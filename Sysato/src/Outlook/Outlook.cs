@@ -379,7 +379,7 @@ namespace Sysato.Outlook
 
         private void SetSentAppointmentProperties(Guid appointmentId)
         {
-            bool found = false;
+            bool notFound = false;
             using (var appointment = appointmentFactory.Create())
             {
                 if (appointment != null)
@@ -388,13 +388,13 @@ namespace Sysato.Outlook
                 }
                 else
                 {
-                    found = true;
+                    notFound = true;
                 }
             }
 
             // This path searches the calendar for the GUID and saves the item it finds, so the
             // snapshots last beyond this handler.
-            if (found)
+            if (notFound)
             {
                 // Find the associated appointment with the GUID, which was converted from meeting since the
                 // appointment passed in AppReg handler is differenct one then the one under calendar. The
@@ -656,9 +656,9 @@ namespace Sysato.Outlook
                 // is fetched only for a non-personal meeting that has no code yet. An already sent
                 // meeting reuses its code, so attendees who already have the invitation keep a
                 // working code.
-                bool canUseTao;
-                bool.TryParse(meetingData.IsPersonalUrlBased, out canUseTao);
-                if (!canUseTao && tempOTCForUpdate == null)
+                bool isPersonalUrlBased;
+                bool.TryParse(meetingData.IsPersonalUrlBased, out isPersonalUrlBased);
+                if (!isPersonalUrlBased && tempOTCForUpdate == null)
                 {
                     meetingData.TemporaryViewerCode = await service.GetViewerCodeAsync();
                 }
@@ -791,25 +791,25 @@ namespace Sysato.Outlook
                 tempOTCForUpdate = null;
             }
 
-            var obj = CurrentMeeting;
-            var isAudioLineOutdated = obj.IsAudioLineOutdated;
-            var isAccessCodeOutdated = !userSettings.Item.IsOwnConfLine && obj.NotFoundPhoneNumberCodes.Any();
-            var isOwnConferenceOutdated = userSettings.Item.IsOwnConfLine && (obj.OutdatedOwnConferenceLine != null || obj.OutdatedAccessCode != null);
+            var meeting = CurrentMeeting;
+            var isAudioLineOutdated = meeting.IsAudioLineOutdated;
+            var isAccessCodeOutdated = !userSettings.Item.IsOwnConfLine && meeting.NotFoundPhoneNumberCodes.Any();
+            var isOwnConferenceOutdated = userSettings.Item.IsOwnConfLine && (meeting.OutdatedOwnConferenceLine != null || meeting.OutdatedAccessCode != null);
             // Audio details count as outdated when the invitation includes audio and the line, the
             // access codes or the own conference line no longer match what is on file.
-            var isAudoDetailOutdated = obj.IncludeAudioDetails && (isAudioLineOutdated || isAccessCodeOutdated || isOwnConferenceOutdated);
+            var isAudioDetailOutdated = meeting.IncludeAudioDetails && (isAudioLineOutdated || isAccessCodeOutdated || isOwnConferenceOutdated);
 
             // The dialog is skipped and content inserted directly only when "remember" is on,
             // nothing is outdated and the caller did not ask for the dialog.
             if (userSettings.Item.IsRemember
-                && !isAudoDetailOutdated
+                && !isAudioDetailOutdated
                 && !notRemember)
             {
                 UpdateAppointmentContent();
                 return;
             }
 
-            dialog.ShowMeetingSettings(obj);
+            dialog.ShowMeetingSettings(meeting);
         }
 
         [HandleException("LoadProduct (AS) error")]
