@@ -433,8 +433,7 @@ namespace Sysato.Outlook
             // True only for a recurring item, whether a series or an occurrence, that is either
             // being cancelled or was sent before. A first send of a new recurring meeting returns
             // false and is synced right away.
-            bool isRecurringDeleteOrUpdate = appointment.RecurrenceState != RecurrenceState.NotRecurring && (meetingType == MeetingType.MeetingCancellation || appointment.IsSentSysaToMeeting);
-            return isRecurringDeleteOrUpdate;
+            return appointment.RecurrenceState != RecurrenceState.NotRecurring && (meetingType == MeetingType.MeetingCancellation || appointment.IsSentSysaToMeeting);
         }
 
         private async Task<SendMeetingState> CheckMeetingEvent(MeetingItem meetingItem)
@@ -700,7 +699,7 @@ namespace Sysato.Outlook
                 if (string.Equals(html, "authorization error", StringComparison.OrdinalIgnoreCase))
                 {
                     //user logging in jm ui
-                    var login = await this.authService.Login();
+                    await this.authService.Login();
                     outlookSyncAgent.SyncNow();
                     meeting = await service.GetMeetingHtmlAsync(meetingData, true);
                     html = meeting.HtmlView;
