@@ -343,18 +343,18 @@ namespace Sysato.Outlook
                     ComObjects.Release(word);
                 }
             }
-            object n2 = Type.Missing;
-            object n3 = Type.Missing;
-            object unknown = false;
+            object fileRange = Type.Missing;
+            object confirmConversions = Type.Missing;
             object link = false;
-            lastWord.InsertFile(tmpFilePath, ref n2, ref n3, ref unknown, ref link);
+            object attachment = false;
+            lastWord.InsertFile(tmpFilePath, ref fileRange, ref confirmConversions, ref link, ref attachment);
 
             using (var bookmarks = RcwWrapper.Create(lastWord.Bookmarks))
             {
                 var bs = bookmarks.Value;
                 var name = "sysaToMeetingInvitation";
-                object n4 = Type.Missing;
-                using (var bm = RcwWrapper.Create(bs.Add(name, ref n4)))
+                object bookmarkRange = Type.Missing;
+                using (var bm = RcwWrapper.Create(bs.Add(name, ref bookmarkRange)))
                 {
                     using (var words = RcwWrapper.Create(document.Words))
                     {
@@ -419,9 +419,9 @@ namespace Sysato.Outlook
                                 var rangeValue = range.Value;
                                 if (rangeValue != null)
                                 {
-                                    object a = Type.Missing;
-                                    object b = Type.Missing;
-                                    rangeValue.Delete(ref a, ref b);
+                                    object unit = Type.Missing;
+                                    object count = Type.Missing;
+                                    rangeValue.Delete(ref unit, ref count);
                                 }
                             }
                         }
@@ -762,13 +762,13 @@ namespace Sysato.Outlook
 
                             recipient.Resolve();
 
-                            var sender = recipient.AddressEntry;
-                            switch (sender.AddressEntryUserType)
+                            var addressEntry = recipient.AddressEntry;
+                            switch (addressEntry.AddressEntryUserType)
                             {
                                 case OlAddressEntryUserType.olExchangeUserAddressEntry:
                                 case OlAddressEntryUserType.olExchangeRemoteUserAddressEntry:
                                 {
-                                        var exchuser = sender.GetExchangeUser();
+                                        var exchuser = addressEntry.GetExchangeUser();
                                         if (exchuser != null && exchuser.PrimarySmtpAddress.IsValidEmail())
                                         {
                                             retEmails.Add(exchuser.PrimarySmtpAddress);
@@ -778,7 +778,7 @@ namespace Sysato.Outlook
                                 case OlAddressEntryUserType.olExchangeDistributionListAddressEntry:
                                 case OlAddressEntryUserType.olOutlookDistributionListAddressEntry:
                                 {
-                                        var exchDl = sender.GetExchangeDistributionList();
+                                        var exchDl = addressEntry.GetExchangeDistributionList();
                                         if (exchDl != null &&
                                             exchDl.PrimarySmtpAddress.IsValidEmail())
                                         {
@@ -788,7 +788,7 @@ namespace Sysato.Outlook
                                     }
                                 case OlAddressEntryUserType.olOutlookContactAddressEntry:
                                 {
-                                    var contact = sender.GetContact();
+                                    var contact = addressEntry.GetContact();
                                     if (contact == null)
                                     {
                                         break;
