@@ -197,8 +197,6 @@ namespace Sysato.Outlook
 
                 using (var recurrencePattern = RcwWrapper.Create(AppointmentItem.GetRecurrencePattern()))
                 {
-                    var recurrencePatternValue = recurrencePattern.Value;
-
                     var recPatternStartDate = recurrencePattern.Value.PatternStartDate;
                     // The clock time comes from the master's local Start and is placed on the
                     // pattern start date before conversion, so the offset of that date applies.
@@ -335,8 +333,7 @@ namespace Sysato.Outlook
                 object previousCount = Type.Missing;
                 // When appending at the end of the document, the last word is the trailing
                 // paragraph mark, so the word before it (the placeholder) is used instead.
-                var lwTmp = isInvitationThere ? word : word.Previous(ref previousUnit, ref previousCount);
-                lastWord = lwTmp;
+                lastWord = isInvitationThere ? word : word.Previous(ref previousUnit, ref previousCount);
 
                 if (!isInvitationThere)
                 {
@@ -459,8 +456,7 @@ namespace Sysato.Outlook
             {
                 using (var recurrencePattern = RcwWrapper.Create(AppointmentItem.GetRecurrencePattern()))
                 {
-                    var recurrencePatternValue = recurrencePattern.Value;
-                    CreateRecurrenceData(meetingData, recurrencePatternValue);
+                    CreateRecurrenceData(meetingData, recurrencePattern.Value);
                 }
             }
 
@@ -686,8 +682,7 @@ namespace Sysato.Outlook
             using (var patternWrapper = RcwWrapper.Create(appointmentItem.GetRecurrencePattern()))
             {
                 var pattern = patternWrapper.Value;
-                var state = appointmentItem.RecurrenceState;
-                switch (state)
+                switch (appointmentItem.RecurrenceState)
                 {
                     case OlRecurrenceState.olApptOccurrence:
                         // For an unmodified occurrence, the current start is its original date.
@@ -901,9 +896,7 @@ namespace Sysato.Outlook
 
         public void SetNotModifiedRecurrenceState()
         {
-            var state = RecurrenceState;
-            
-            SetUserProperty(JmNotModifiedStateKey, ((int)state).ToString());
+            SetUserProperty(JmNotModifiedStateKey, ((int)RecurrenceState).ToString());
         }
 
         public RecurrenceState? GetNotModifiedRecurrenceState()
