@@ -224,10 +224,9 @@ namespace Sysato.Outlook
   
         [TraceCall("Set meeting to join.me meeting")]
         [HandleException("Error Adding sysato data")]
-        public virtual void AddSysaToInfo(MeetingData meInfo, string location)
+        public virtual void AddSysaToInfo(MeetingData meeting, string location)
         {
-            MeetingData newInfo = meInfo;
-            bool.TryParse(newInfo.IsPersonalUrlBased, out bool isPersonalUrl);
+            bool.TryParse(meeting.IsPersonalUrlBased, out bool isPersonalUrl);
             // BillingInformation carries the marker key that identifies the appointment as one of
             // these meetings.
             AppointmentItem.BillingInformation = SysaToKey;
@@ -240,7 +239,7 @@ namespace Sysato.Outlook
                     ? location
                     : $"{AppointmentItem.Location.TrimEnd()} - {location}";
             }
-            SetUserProperty(JmMeetingKey, JsonConvert.SerializeObject(newInfo));
+            SetUserProperty(JmMeetingKey, JsonConvert.SerializeObject(meeting));
             if (!IsCachedMode.Value)
             {
                 try
