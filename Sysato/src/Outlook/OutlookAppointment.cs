@@ -164,7 +164,7 @@ namespace Sysato.Outlook
 
         public string CurrentUserName => User.UserName;
 
-        public IAppointmentData Appointment => new AppointmentData((IOutlookAppointment)this);
+        public IAppointmentData Appointment => new AppointmentData(this);
 
         public bool IsEditedMeeting => Appointment.IsEditedMeeting;
 

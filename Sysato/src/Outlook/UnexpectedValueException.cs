@@ -10,7 +10,7 @@ namespace Sysato.Outlook
         /// </summary>
         public static UnexpectedValueException<T> Create<T>(T value) where T: struct
         {
-            return new UnexpectedValueException<T>((T?)value);
+            return new UnexpectedValueException<T>(value);
         }
 
         public static UnexpectedValueException<T> Create<T>(T? value) where T: struct
