@@ -487,8 +487,8 @@ namespace Sysato
 
                 // Built with a null second argument and passed with true to refresh the
                 // appointment ribbon for the item just activated.
-                var darkAppointmentStateInfo = new AppointmentStateInfo(appointment, null);
-                ribbon.UpdateAppointmentRibbon(darkAppointmentStateInfo, true);
+                var appointmentStateInfo = new AppointmentStateInfo(appointment, null);
+                ribbon.UpdateAppointmentRibbon(appointmentStateInfo, true);
                 // Started for each appointment inspector that activates. Every deactivate or close
                 // stops it, whether or not an appointment was inspected.
                 syncAgent.StartButtonStateSync();
