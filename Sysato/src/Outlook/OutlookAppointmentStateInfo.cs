@@ -316,10 +316,10 @@ namespace Sysato.Outlook
 
             string returnValue = null;
 
-            var value = AppointmentItem.UserProperties[key];
-            if (value != null && value.Value != null)
+            var userProperty = AppointmentItem.UserProperties[key];
+            if (userProperty != null && userProperty.Value != null)
             {
-                returnValue = value.Value.ToString();
+                returnValue = userProperty.Value.ToString();
             }
 
             if (returnValue == null)
