@@ -194,11 +194,11 @@ namespace Sysato.Outlook
             {
                 using (var currentAppointmentAttachments = RcwWrapper.Create(currentAppointment.Attachments))
                 {
-                    var existingAttachements = currentAppointmentAttachments.Value;
+                    var existingAttachments = currentAppointmentAttachments.Value;
 
                     // A null or empty attachment collection returns early, before any temp folder
                     // is created.
-                    if (existingAttachements == null || existingAttachements.Count < 1)
+                    if (existingAttachments == null || existingAttachments.Count < 1)
                     {
                         return;
                     }
@@ -209,13 +209,13 @@ namespace Sysato.Outlook
 
                     Directory.CreateDirectory(tempDirectoryFolderPath);
                     // Outlook collections are 1-based, so the loop runs from 1 to Count inclusive.
-                    for (int i = 1; i <= existingAttachements.Count; i++)
+                    for (int i = 1; i <= existingAttachments.Count; i++)
                     {
                         // A failing attachment is logged and skipped, so the remaining attachments
                         // are still copied.
                         try
                         {
-                            var attachment = existingAttachements[i];
+                            var attachment = existingAttachments[i];
                             // Two attachments with the same FileName resolve to the same path, and
                             // the second save overwrites the file on disk.
                             var fullFileName = Path.Combine(tempDirectoryFolderPath, attachment.FileName);
