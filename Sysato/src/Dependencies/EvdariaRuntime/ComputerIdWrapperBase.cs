@@ -25,20 +25,20 @@ namespace Sysato.Dependencies.EvdariaRuntime
         {
             // The native call gets a 128-byte buffer, and the string is read back as ANSI text
             // ending in a null byte, at the latest the buffer's last one. A failed call gives null.
-            IntPtr ip = Marshal.AllocHGlobal(128);
+            IntPtr buffer = Marshal.AllocHGlobal(128);
             try
             {
-                if (!this.GetHostId(ip, 128))
+                if (!this.GetHostId(buffer, 128))
                 {
                     return null;
                 }
 
-                Marshal.WriteByte(ip, 127, 0);
-                return Marshal.PtrToStringAnsi(ip);
+                Marshal.WriteByte(buffer, 127, 0);
+                return Marshal.PtrToStringAnsi(buffer);
             }
             finally
             {
-                Marshal.FreeHGlobal(ip);
+                Marshal.FreeHGlobal(buffer);
             }
         }
 
