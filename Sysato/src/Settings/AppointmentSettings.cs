@@ -42,15 +42,15 @@ namespace Sysato.Settings
         [HandleException("Load user settings error")]
         public override T Load(bool? getCached = null)
         {
-            var xmlWebSettings = this.appointment.Appointment.UserSettings;
+            var xmlSettings = this.appointment.Appointment.UserSettings;
             // Empty or whitespace-only storage means no settings, and null is returned. getCached
             // is not used, so every call deserializes again.
-            if (string.IsNullOrWhiteSpace(xmlWebSettings))
+            if (string.IsNullOrWhiteSpace(xmlSettings))
             {
                 return null;
             }
 
-            using (TextReader reader = new StringReader(xmlWebSettings))
+            using (TextReader reader = new StringReader(xmlSettings))
             {
                 var serializer = new XmlSerializer(typeof(T));
                 this.cacheItem = (T)serializer.Deserialize(reader);
