@@ -621,7 +621,7 @@ namespace Sysato
             adxExApptSplit1.Caption = resourceManager["Schedule_Meeting"];
             // Assigned at runtime, so this Id is what OnScheduleSysaToMeeting receives from the
             // calendar split button.
-            adxExApptSplit1.Id = "jm_schedule_meeting";
+            adxExApptSplit1.Id = Resources.Automation.AutomationId.ScheduleMeetingSplitButton;
             adxRibbonMenu3.Caption = resourceManager["Menu"];
             adxExAppSchedule2.Caption = resourceManager["Schedule_Meeting"];
             adxExAppAccount2.Caption = resourceManager["SysaTo_WebSite"];
