@@ -210,8 +210,8 @@ namespace Sysato.Outlook
                     validationExceptionHandler.Handle(message);
                     return false;
                 default:
-                    // Any status other than Valid, Warning or Error throws, so a newly added
-                    // status has to be handled here.
+                    // Any status other than Successful, SuccessfulWithWarnings or Failed throws, so a
+                    // newly added status has to be handled here.
                     throw UnexpectedValueException.Create(message.Status);
             }
         }
@@ -325,8 +325,9 @@ namespace Sysato.Outlook
                 showWarnings = false;
                 try
                 {
-                    // An already sent meeting whose event still comes through as New is an edit,
-                    // so it updates the existing service meeting and does not create a second one.
+                    // An already sent meeting whose event still comes through as MeetingRequest is
+                    // an edit, so it updates the existing service meeting and does not create a
+                    // second one.
                     if (appointment.IsSentSysaToMeeting && meetingType == MeetingType.MeetingRequest)
                     {
                         await sysatoMeeting.UpdateMeeting(appointmentFactory);
